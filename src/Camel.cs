@@ -1,0 +1,96 @@
+using UnityEngine;
+
+/// <summary>
+/// Toggles between down and up, pausing for ten seconds after a hit.
+/// </summary>
+[RequireComponent(typeof(ProjectileCollisionCheck))]
+public class Camel : MonoBehaviour, IProjectileCollidable {
+    public AudioClip projectileHitSound;
+
+    private float stunTimer;
+    private float stunDelay = 10.0f;
+    private bool stunned;
+
+    private const string STATE_DOWN = "statedown";
+    private const string STATE_UP = "stateup";
+
+    private const string ANIM_BOOL_UP = "Up";
+
+    private string state;
+
+    private float downTime = 5.0f;
+    private float upTime = 5.0f;
+
+    private float timer;
+
+    private Animator A;
+
+    void Start() {
+        timer = 0;
+        A = GetComponent<Animator>();
+        ChangeState(STATE_DOWN);
+        stunned = false;
+    }
+
+    void Update() {
+        if (stunned) {
+            stunTimer -= Time.deltaTime;
+            if (stunTimer <= 0)
+                stunned = false;
+            return;
+        }
+
+        timer += Time.deltaTime;
+        // Down lasts upTime and up lasts downTime; both are 5 seconds so the swap has no effect
+        // here.
+        if (state == STATE_DOWN && timer >= upTime) {
+            ChangeState(STATE_UP);
+        }
+        if (state == STATE_UP && timer >= downTime) {
+            ChangeState(STATE_DOWN);
+        }
+    }
+
+    void ChangeState(string s) {
+        // Same-state calls leave the timer alone.
+        if (state == s) return;
+        state = s;
+        timer = 0;
+        if (state == STATE_DOWN) {
+            A.SetBool(ANIM_BOOL_UP, false);
+        }
+        if (state == STATE_UP) {
+            A.SetBool(ANIM_BOOL_UP, true);
+        }
+    }
+
+    public void OnProjectileHit(CollisionData c)
+    {
+        GameObject obj = c.collision2d.gameObject;
+        ProjectileCollidedMarker marker = obj.GetComponent<ProjectileCollidedMarker>();
+        if (marker.hasCollided) return;
+        marker.hasCollided = true;
+        if (obj.GetComponent<Splat>())
+        {
+            Stun();
+            // The target plays its own hit sound, so the splat sound is suppressed.
+            obj.SendMessage("DoSplat", new Splat.SplatOptions() { collisionData = c, playSplatSound = false });
+        }
+        else
+        {
+            obj.SendMessage("Remove");
+        }
+        GameManager.instance.ProjectileCollided();
+    }
+
+    /// <summary>
+    /// Pitch is randomised between 0.8 and 1.2.
+    /// </summary>
+    void Stun() {
+        if (projectileHitSound != null) {
+            SoundManager.instance.PlaySingleSFX(projectileHitSound, 0.8f, 1.2f);
+        }
+        stunned = true;
+        stunTimer = stunDelay;
+    }
+}

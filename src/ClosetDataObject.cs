@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Closets/CreateClosetData", fileName = "ClosetData.asset")]
+public class ClosetDataObject : ScriptableObject {
+    public AudioClip hitSound;
+    public AudioClip dropSound;
+}

@@ -1,0 +1,96 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts up and stays 5 seconds, then down for 3 seconds; timer names are swapped relative to the
+/// states they time.
+/// </summary>
+[RequireComponent(typeof(ProjectileCollisionCheck))]
+public class Giraffe : MonoBehaviour, IProjectileCollidable {
+    public AudioClip projectileHitSound;
+
+    private float stunTimer;
+    private float stunDelay = 10.0f;
+    private bool stunned;
+
+    private const string STATE_DOWN = "statedown";
+    private const string STATE_UP = "stateup";
+
+    private const string ANIM_BOOL_DOWN = "Down";
+
+    private string state;
+
+    private float downTime = 5.0f;
+    private float upTime = 3.0f;
+
+    private float timer;
+
+    private Animator A;
+
+    void Start() {
+        timer = 0;
+        A = GetComponent<Animator>();
+        ChangeState(STATE_UP);
+        stunned = false;
+    }
+
+    void Update() {
+        if (stunned) {
+            stunTimer -= Time.deltaTime;
+            if (stunTimer <= 0)
+                stunned = false;
+            return;
+        }
+
+        timer += Time.deltaTime;
+        if (state == STATE_DOWN && timer >= upTime) {
+            ChangeState(STATE_UP);
+        }
+        if (state == STATE_UP && timer >= downTime) {
+            ChangeState(STATE_DOWN);
+        }
+    }
+
+    void ChangeState(string s) {
+        // Repeating a state does not restart its timer.
+        if (state == s) return;
+        state = s;
+        timer = 0;
+        if (state == STATE_DOWN) {
+            A.SetBool(ANIM_BOOL_DOWN, true);
+        }
+        if (state == STATE_UP) {
+            A.SetBool(ANIM_BOOL_DOWN, false);
+        }
+    }
+
+    public void OnProjectileHit(CollisionData c)
+    {
+        GameObject obj = c.collision2d.gameObject;
+        ProjectileCollidedMarker marker = obj.GetComponent<ProjectileCollidedMarker>();
+        if (marker.hasCollided) return;
+        marker.hasCollided = true;
+        if (obj.GetComponent<Splat>())
+        {
+            Stun();
+            // Splat sound is off because the giraffe's own hit sound plays in Stun.
+            obj.SendMessage("DoSplat", new Splat.SplatOptions() { collisionData = c, playSplatSound = false });
+        }
+        else
+        {
+            obj.SendMessage("Remove");
+        }
+        GameManager.instance.ProjectileCollided();
+    }
+
+    /// <summary>
+    /// A hit restarts the 10 second freeze even if already stunned.
+    /// </summary>
+    void Stun() {
+        if (projectileHitSound != null)
+        {
+            SoundManager.instance.PlaySingleSFX(projectileHitSound, 0.8f, 1.2f);
+        }
+        stunned = true;
+        stunTimer = stunDelay;
+    }
+}

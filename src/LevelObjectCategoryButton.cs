@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+/// <summary>
+/// Category tabs that act as radio buttons: selecting one deselects all others in the scene.
+/// </summary>
+public class LevelObjectCategoryButton : MonoBehaviour
+{
+	public Sprite normalTexture;
+	public Sprite highlightedTexture;
+	public bool selectedByDefault;
+	Button button;
+	Image image;
+	private bool selected;
+
+	public bool Selected {
+		get { return selected; }
+		// Setting Selected also swaps the sprite, so the image must be assigned before the first
+		// set.
+		set {
+			selected = value;
+			image.sprite = selected ? highlightedTexture : normalTexture;
+		}
+	}
+
+	// Use this for initialization
+	void Start ()
+	{
+		button = GetComponent <Button> ();
+		image = GetComponent <Image> ();
+		button.onClick.AddListener (onClicked);
+		if (selectedByDefault) {
+			// Runs the click handler so the other tabs are cleared as well.
+			onClicked ();
+		}
+	}
+
+	void OnDestroy ()
+	{
+		button.onClick.RemoveListener (onClicked);
+	}
+
+	void onClicked ()
+	{
+		LevelObjectCategoryButton[] levelObjectCategoryButtons = FindObjectsOfType<LevelObjectCategoryButton> ();
+		foreach (var b in levelObjectCategoryButtons) {
+			b.Selected = false;
+		}
+		Selected = true;
+	}
+
+}
