@@ -1,0 +1,10 @@
+/// <summary>
+/// The kinds of object a made level is built from.
+/// </summary>
+public enum LevelObjectCategory
+{
+    BACKGROUND,
+    TOILET,
+    GROUND,
+    OBSTACLE
+}

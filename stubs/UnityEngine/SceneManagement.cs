@@ -1,0 +1,95 @@
+// Stand-in for the Unity engine's scene manager (UnityEngine.SceneManagement): scenes are built by
+// builders the player registers by name; a load destroys all but DontDestroyOnLoad objects.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal string m_name;
+        internal int m_index;
+        public string name => m_name;
+        public int buildIndex => m_index;
+        public bool isLoaded => m_name != null;
+        public bool IsValid() => m_name != null;
+        public static bool operator ==(Scene a, Scene b) => a.m_name == b.m_name;
+        public static bool operator !=(Scene a, Scene b) => a.m_name != b.m_name;
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => m_name?.GetHashCode() ?? 0;
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
+        static Scene active;
+        static string pending;
+        static readonly List<(AsyncOperation op, string name)> loading = new List<(AsyncOperation, string)>();
+
+        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>The player registers each scene's builder under the scene's name.</summary>
+        public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
+
+        public static int sceneCount => 1;
+        public static int sceneCountInBuildSettings => scenes.Count;
+        public static Scene GetActiveScene() => active;
+
+        static int IndexOf(string name) => scenes.FindIndex(s => s.name == name);
+
+        static bool Check(string name)
+        {
+            if (IndexOf(name) >= 0) return true;
+            Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+            return false;
+        }
+
+        public static void LoadScene(int index) => LoadScene(scenes[index].name);
+        public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (!Check(name)) return;
+            if (Engine.inFrame) pending = name; else Load(name);
+        }
+
+        public static AsyncOperation LoadSceneAsync(int index) => LoadSceneAsync(scenes[index].name);
+        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (!Check(name)) return null;
+            var op = new AsyncOperation();
+            loading.Add((op, name));
+            return op;
+        }
+
+        /// <summary>At the end of each frame: async loads make progress, and a due load happens.</summary>
+        internal static void Update()
+        {
+            foreach (var (op, name) in loading.ToList())
+            {
+                op.progress = Math.Min(0.9f, op.progress + 0.15f);
+                if (op.progress >= 0.9f && op.allowSceneActivation && pending == null)
+                {
+                    loading.Remove((op, name));
+                    Load(name);
+                    op.Finish();
+                    return;
+                }
+            }
+            if (pending != null) { var n = pending; pending = null; Load(n); }
+        }
+
+        static void Load(string name)
+        {
+            var old = active;
+            Engine.UnloadScene();
+            active = new Scene { m_name = name, m_index = IndexOf(name) };
+            Time.levelLoadTime = Time.time;
+            Engine.Build(scenes[IndexOf(name)].build);
+            activeSceneChanged?.Invoke(old, active);
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+        }
+    }
+}
