@@ -36,10 +36,18 @@ public class SaveData {
 			if (type.IsArray) {
 				return IsAllowed(type.GetElementType());
 			}
-			// List<T> is allowed only when its element type is itself allowed, checked recursively
-			// like arrays.
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
-				return IsAllowed(type.GetGenericArguments()[0]);
+			// The game's own saved struct, and the collections it is saved in: List<T>,
+			// Dictionary<K,V> with the pairs and key comparer BinaryFormatter writes for it, each
+			// allowed only when its type arguments are themselves allowed.
+			if (type == typeof(ThemeLevelData)) {
+				return true;
+			}
+			if (type.IsGenericType) {
+				Type definition = type.GetGenericTypeDefinition();
+				Type[] arguments = type.GetGenericArguments();
+				bool collection = definition == typeof(List<>) || definition == typeof(Dictionary<,>) || definition == typeof(KeyValuePair<,>);
+				bool keyComparer = arguments.Length == 1 && type == typeof(EqualityComparer<>).MakeGenericType(arguments).GetProperty("Default").GetValue(null).GetType();
+				return (collection || keyComparer) && Array.TrueForAll(arguments, IsAllowed);
 			}
 			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime);
 		}
@@ -85,14 +93,17 @@ public class SaveData {
 	}
 
 	public static void Load() {
-		// A stored value that fails the binder makes Deserialize throw, and the file stays
-		// unclosed in that case.
+		// A stored value that fails the binder makes Deserialize throw; the file is closed either
+		// way.
 		if (File.Exists(Application.persistentDataPath + "/save.dat")) {
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new SaveDataBinder();
 			FileStream file = File.Open(Application.persistentDataPath + "/save.dat", FileMode.Open);
-			data = (SaveData)bf.Deserialize(file);
-			file.Close();
+			try {
+				data = (SaveData)bf.Deserialize(file);
+			} finally {
+				file.Close();
+			}
 		} else {
 			
 			// Somehow, this file is missing

@@ -16,6 +16,8 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => m_index;
         public bool isLoaded => m_name != null;
         public bool IsValid() => m_name != null;
+        /// <summary>The root objects, active or not, those kept by DontDestroyOnLoad included.</summary>
+        public GameObject[] GetRootGameObjects() => Engine.Roots().Select(t => t.gameObject).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.m_name == b.m_name;
         public static bool operator !=(Scene a, Scene b) => a.m_name != b.m_name;
         public override bool Equals(object o) => o is Scene s && s == this;

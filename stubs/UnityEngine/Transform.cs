@@ -167,7 +167,7 @@ namespace UnityEngine
         }
 
         /// <summary>The screen rectangle this UI element covers (screen-space canvases: world units are pixels).</summary>
-        internal Rect ScreenRect()
+        public Rect ScreenRect()
         {
             var c = new Vector3[4];
             GetWorldCorners(c);

@@ -1,0 +1,21 @@
+// The scenes, each built by name in its plainest form; every scene holds the SoundManager object.
+using System;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    public static void Register()
+    {
+        Add("Intro", Intro);
+        Add("BeforeMenu", BeforeMenu);
+        Add("Menu", Menu);
+        Add("About", About);
+        Add("PlayOrDesign", PlayOrDesign);
+    }
+
+    static void Add(string name, Action build) => SceneManager.RegisterScene(name, () =>
+    {
+        Make.SoundManager();
+        build();
+    });
+}
