@@ -32,6 +32,7 @@ public static class Program
         Screen.width = 1280;
         Screen.height = 720;
         Assets.Register();
+        Campaign.Register();
         SceneManager.activeSceneChanged += (from, to) => Debug.output("scene " + to.name);
         Scenes.Register();
     }
@@ -160,7 +161,9 @@ public static class Program
     static string Describe(string path, GameObject go)
     {
         var p = go.transform.localPosition;
-        var s = path + ": active=" + go.activeInHierarchy + " pos=(" + p.x.ToString("0.##") + ", " + p.y.ToString("0.##") + ")";
+        var s = path + ": active=" + go.activeInHierarchy + " pos=(" + p.x.ToString("0.##") + ", " + p.y.ToString("0.##") + (p.z != 0 ? ", " + p.z.ToString("0.##") : "") + ")";
+        var graphic = go.GetComponent<Graphic>();
+        if (graphic != null && !graphic.enabled) s += " enabled=False";
         var text = go.GetComponent<Text>();
         if (text != null) s += " text=\"" + text.text + "\"";
         var image = go.GetComponent<Image>();

@@ -11,6 +11,7 @@ public static partial class Scenes
         Add("Menu", Menu);
         Add("About", About);
         Add("PlayOrDesign", PlayOrDesign);
+        RegisterLevels();
     }
 
     static void Add(string name, Action build) => SceneManager.RegisterScene(name, () =>

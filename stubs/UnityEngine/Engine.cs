@@ -84,6 +84,7 @@ namespace UnityEngine
             comp.m_gameObject = go;
             Serialization.InitFields(comp);
             go.components.Add(comp);
+            comp.OnAdded();
             if (comp is MonoBehaviour mb) behaviours.Add(mb);
             return comp;
         }

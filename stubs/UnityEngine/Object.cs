@@ -197,6 +197,8 @@ namespace UnityEngine
         internal GameObject m_gameObject;
         public GameObject gameObject { get => m_gameObject; internal set => m_gameObject = value; }
         public Transform transform => m_gameObject?.transform;
+        /// <summary>Engine components set themselves up from their object when added.</summary>
+        internal virtual void OnAdded() { }
         public override string name { get => m_gameObject.name; set => m_gameObject.name = value; }
         public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
         public bool CompareTag(string t) => m_gameObject.CompareTag(t);

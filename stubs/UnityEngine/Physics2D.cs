@@ -96,20 +96,14 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         Vector2[] m_points;
-        public Vector2[] points
+        public Vector2[] points { get => m_points; set => m_points = value; }
+        /// <summary>As the engine does when the collider is added: the outline of the sprite shown then.</summary>
+        internal override void OnAdded()
         {
-            get
-            {
-                if (m_points == null)
-                {
-                    var s = GetComponent<SpriteRenderer>()?.sprite;
-                    var e = s != null ? s.bounds.extents : new Vector3(0.5f, 0.5f);
-                    var c = s != null ? s.bounds.center : Vector3.zero;
-                    m_points = new[] { new Vector2(c.x - e.x, c.y - e.y), new Vector2(c.x - e.x, c.y + e.y), new Vector2(c.x + e.x, c.y + e.y), new Vector2(c.x + e.x, c.y - e.y) };
-                }
-                return m_points;
-            }
-            set => m_points = value;
+            var s = GetComponent<SpriteRenderer>()?.sprite;
+            var e = s != null ? s.bounds.extents : new Vector3(0.5f, 0.5f);
+            var c = s != null ? s.bounds.center : Vector3.zero;
+            m_points = new[] { new Vector2(c.x - e.x, c.y - e.y), new Vector2(c.x - e.x, c.y + e.y), new Vector2(c.x + e.x, c.y + e.y), new Vector2(c.x + e.x, c.y - e.y) };
         }
         public int pathCount => 1;
         public Vector2[] GetPath(int i) => points;
