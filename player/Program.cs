@@ -172,6 +172,14 @@ public static class Program
         if (toggle != null) s += " isOn=" + toggle.isOn;
         var input = go.GetComponent<InputField>();
         if (input != null) s += " input=\"" + input.text + "\"";
+        var sprite = go.GetComponent<SpriteRenderer>();
+        if (sprite != null) s += " sprite=" + (sprite.sprite != null ? sprite.sprite.name : "none") + (sprite.enabled ? "" : " hidden");
+        var body = go.GetComponent<Rigidbody2D>();
+        if (body != null) s += " v=(" + body.velocity.x.ToString("0.#") + ", " + body.velocity.y.ToString("0.#") + ")";
+        var line = go.GetComponent<LineRenderer>();
+        if (line != null && line.enabled) s += " line=" + line.GetPosition(0) + "->" + line.GetPosition(1);
+        if (go.GetComponentsInChildren<ParticleSystem>().Any(ps => ps.isPlaying)) s += " particles";
+        if (go.tag != "Untagged") s += " tag=" + go.tag;
         foreach (var source in go.GetComponents<AudioSource>())
             if (source.isPlaying) s += " playing=" + source.clip.name;
         var selectable = go.GetComponent<Selectable>();

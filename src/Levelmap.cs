@@ -198,6 +198,7 @@ public class Levelmap : MonoBehaviour
             // A drag measures from where the press began, so the map follows the pointer without
             // accumulating error.
             firstMapPos = T.position;
+            lastMapPos = T.position;
             firstMousePos = Input.mousePosition;
             isDragging = true;
         }

@@ -11,6 +11,9 @@ public static partial class Scenes
         Add("Menu", Menu);
         Add("About", About);
         Add("PlayOrDesign", PlayOrDesign);
+        Add("LevelMap", LevelMap);
+        Add("LevelUp", LevelUp);
+        Add("LevelFailed", LevelFailed);
         RegisterLevels();
     }
 

@@ -337,7 +337,7 @@ namespace UnityEngine
         {
             var m = o - c;
             float b = Vector2.Dot(m, d), cc = Vector2.Dot(m, m) - r * r;
-            if (cc <= 0) return 0;
+            if (cc < -1e-4f) return 0;
             float disc = b * b - cc;
             if (b > 0 || disc < 0) return -1;
             return -b - (float)Math.Sqrt(disc);
