@@ -38,6 +38,7 @@ public class PlayerRun
         foreach (var c in commands) process.StandardInput.WriteLine(c);
         process.StandardInput.Close();
         output = process.StandardOutput.ReadToEnd();
+        File.AppendAllText(Path.Combine(dataPath, "player-output.txt"), string.Join("\n", commands) + "\n----\n" + output);
         Assert.True(process.WaitForExit(120000), "the player did not end");
         exitCode = process.ExitCode;
         error.Wait();

@@ -79,11 +79,15 @@ public class StartAndMenuTests
     }
 
     [Fact]
-    public void PlayOrDesignLeadsToTheLevelMapAndTheDesignList()
+    public void PlayOrDesignLeadsToTheLevelMapWithItsPopupAndToTheDesignList()
     {
         var p = new PlayerRun();
-        p.Run("PlayOrDesign", "click Canvas/PlayButton", "click Canvas/DesignButton");
-        Assert.Contains("Scene 'LevelMap' couldn't be loaded", p.output);
+        p.Run("PlayOrDesign", "click Canvas/PlayButton", "wait 0.1", "print Canvas/Popup", "click Canvas/Popup/Ok", "print Canvas/Popup");
+        Assert.Contains("scene LevelMap\nCanvas/Popup: active=True", p.output);
+        Assert.Contains("Canvas/Popup: active=False", p.output);
+        p.Run("LevelMap", "wait 0.1", "print Canvas/Popup");
+        Assert.Contains("Canvas/Popup: active=False", p.output);
+        p.Run("PlayOrDesign", "click Canvas/DesignButton");
         Assert.Contains("Scene 'AvatarsAndLevelsList' couldn't be loaded", p.output);
     }
 }
