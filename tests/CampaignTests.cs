@@ -19,8 +19,10 @@ public class CampaignTests
 
     /// <summary>A pull at 18 degrees, stretched to the full band, lands in the first closet.</summary>
     static readonly string[] IntoCloset = { "press Normal(Clone)", "move -285 -93", "release" };
-    /// <summary>A full pull at 45 degrees lands on the ground beyond the closets.</summary>
-    static readonly string[] OntoGround = { "press Normal(Clone)", "move -200 -200", "release" };
+    /// <summary>A full pull at 30 degrees lands on the ground beyond the closet.</summary>
+    static readonly string[] OntoGround = { "press Normal(Clone)", "move -260 -150", "release" };
+    /// <summary>A full pull at 45 degrees flies past the ground's end and out of the bounds.</summary>
+    static readonly string[] OutOfBounds = { "press Normal(Clone)", "move -200 -200", "release" };
 
     [Fact]
     public void ATurnBringsTheProjectileToTheCatapultAndAPullThrowsIt()
@@ -52,6 +54,11 @@ public class CampaignTests
         Assert.Contains("ClosetFillFX(Clone): active=True", p.output);
         Assert.Contains(Button + ": active=True pos=(0, 0)", p.output);
         Assert.Contains("Closet/Pit/Splatter(Clone): active=True", p.output);
+        var obstacle = new PlayerRun();
+        obstacle.Run("level1_4", "wait 2.2", "click Canvas/ProjectileListUI/NormalButton(Clone)", "wait 2.5", "press Normal(Clone)", "move -300 -26",
+            "release", "wait 1.5", "print Camel(Clone)/Splatter(Clone)", "print Normal(Clone)");
+        Assert.Contains("Camel(Clone)/Splatter(Clone): active=True", obstacle.output);
+        Assert.Contains("no object Normal(Clone)", obstacle.output);
     }
 
     [Fact]
@@ -86,8 +93,12 @@ public class CampaignTests
         Assert.Contains("Map/Level1/Star2: active=False", win.output);
 
         var loss = new PlayerRun();
-        loss.Run("level1_1", Then(FirstTurn, Then(OntoGround, "wait 6", "click " + Button, "wait 2.5"))
-            .Concat(Then(OntoGround, "wait 6", "click " + Button, "wait 2.5")).Concat(Then(OntoGround, "wait 7")).ToArray());
+        loss.Run("level1_1", Then(FirstTurn, Then(OntoGround, "wait 3.5", "print Ground/GroundSplatter(Clone)", "wait 2.5", "click " + Button, "wait 2.5"))
+            .Concat(Then(OutOfBounds, "wait 3.3", "print Normal(Clone)", "wait 1", "print Normal(Clone)", "wait 2", "click " + Button, "wait 2.5"))
+            .Concat(Then(OntoGround, "wait 7")).ToArray());
+        Assert.Contains("Ground/GroundSplatter(Clone): active=True", loss.output);
+        Assert.Contains("Normal(Clone): active=True pos=(50.38, -3.36, -1)", loss.output);
+        Assert.Contains("command failed: print Normal(Clone): no object Normal(Clone)", loss.output);
         Assert.Contains("scene LevelFailed", loss.output);
         Assert.DoesNotContain("scene LevelUp", loss.output);
 

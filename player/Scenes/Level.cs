@@ -70,13 +70,13 @@ public static partial class Scenes
         manager.catapultProjectileTransform = Make.Obj("ProjectilePoint", catapult.transform).transform;
 
         // Ground, bounds, the level's obstacle and closets.
-        var ground = Solid("Ground", new Vector3(40, -4, 0), 160, 2, 1);
+        var ground = Solid("Ground", new Vector3(13.5f, -4, 0), 67, 2, 1);
         ground.AddComponent<Ground>();
         var bounds = Make.Obj("Bounds");
         bounds.layer = 2;
-        bounds.transform.position = new Vector3(40, 25, 0);
+        bounds.transform.position = new Vector3(20, 15, 0);
         var boundsBox = bounds.AddComponent<BoxCollider2D>();
-        boundsBox.size = new Vector2(200, 80);
+        boundsBox.size = new Vector2(100, 50);
         boundsBox.isTrigger = true;
         bounds.AddComponent<ProjectileBoundsChecker>().projectileLayer = 1 << Campaign.ProjectileLayer;
         int n = (data.GetThemeAsInt() - 1) * 10 + data.level;
