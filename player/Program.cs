@@ -24,7 +24,7 @@ public static class Program
     /// <summary>The project settings: layers, sorting layers, version, screen, assets and scenes.</summary>
     public static void Setup()
     {
-        string[] layers = { "Projectile", "LevelEditArea", "PlacedObject", "PlacedObjectNoCollision", "LevelEditBg", "Avatar" };
+        string[] layers = { "Projectile", "LevelEditArea", "PlacedObject", "PlacedObjectNoCollision", "LevelEditBg", "Avatar", "LevelCapture" };
         for (int i = 0; i < layers.Length; i++) LayerMask.names[8 + i] = layers[i];
         SortingLayer.names = new[] { "Background", "Default", "Foreground", "UI" };
         Application.version = "0.7.9";
@@ -33,6 +33,7 @@ public static class Program
         Screen.height = 720;
         Assets.Register();
         Campaign.Register();
+        Avatars.Register();
         SceneManager.activeSceneChanged += (from, to) => Debug.output("scene " + to.name);
         Scenes.Register();
     }
@@ -168,6 +169,7 @@ public static class Program
         if (text != null) s += " text=\"" + text.text + "\"";
         var image = go.GetComponent<Image>();
         if (image != null) s += " fill=" + image.fillAmount.ToString("0.###") + " color=" + image.color;
+        if (image != null && image.sprite != null) s += " image=" + image.sprite.rect.width + "x" + image.sprite.rect.height;
         var toggle = go.GetComponent<Toggle>();
         if (toggle != null) s += " isOn=" + toggle.isOn;
         var input = go.GetComponent<InputField>();

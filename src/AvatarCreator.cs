@@ -269,7 +269,8 @@ public class AvatarCreator : MonoBehaviour
     /// </summary>
     private void alignAllParts()
     {
-        foreach (GameObject go in addedParts.Values)
+        // Shape, then eyes, then the rest, so each part is placed from a holder already in place.
+        foreach (GameObject go in addedParts.Values.Cast<GameObject>().OrderBy(g => g.GetComponent<AvatarPartGameObject>().part.category))
         {
             var position = Vector3.zero;
             var p = go.GetComponent<AvatarPartGameObject>();

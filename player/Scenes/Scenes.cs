@@ -14,6 +14,8 @@ public static partial class Scenes
         Add("LevelMap", LevelMap);
         Add("LevelUp", LevelUp);
         Add("LevelFailed", LevelFailed);
+        Add("AvatarsAndLevelsList", AvatarsAndLevelsList);
+        Add("AvatarCreator", AvatarCreator);
         RegisterLevels();
     }
 

@@ -148,8 +148,11 @@ namespace UnityEngine
                 var all = Subtree(go).ToList();
                 foreach (var g in all)
                     foreach (var c in g.components.ToList()) if (c is MonoBehaviour b) Deactivate(b, true);
+                // Every OnDestroy runs while the other components are still there, as in Unity.
                 foreach (var g in all)
-                    foreach (var c in g.components.ToList()) DestroyComponent(c);
+                    foreach (var c in g.components.ToList()) if (c is MonoBehaviour b && b.awoken && !b.destroyed) CallMessage(b, "OnDestroy");
+                foreach (var g in all)
+                    foreach (var c in g.components.ToList()) DestroyComponent(c, false);
                 go.transform.m_parent?.children.Remove(go.transform);
                 foreach (var g in all) { g.destroyed = true; objects.Remove(g); }
             }
@@ -157,17 +160,17 @@ namespace UnityEngine
             {
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
                 if (c is MonoBehaviour b) Deactivate(b, true);
-                DestroyComponent(c);
+                DestroyComponent(c, true);
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
         }
 
-        static void DestroyComponent(Component c)
+        static void DestroyComponent(Component c, bool callOnDestroy)
         {
             if (c is MonoBehaviour b)
             {
-                if (b.awoken) CallMessage(b, "OnDestroy");
+                if (b.awoken && callOnDestroy) CallMessage(b, "OnDestroy");
                 behaviours.Remove(b);
                 CancelInvoke(b, null);
             }

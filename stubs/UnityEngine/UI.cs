@@ -388,7 +388,7 @@ namespace UnityEngine.UI
             get => m_pos;
             set
             {
-                m_pos = value;
+                m_pos = value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
                 if (content != null) content.anchoredPosition = new Vector2(-Extra.x * value.x, Extra.y * (1 - value.y));
                 if (horizontalScrollbar != null) horizontalScrollbar.value = value.x;
                 if (verticalScrollbar != null) verticalScrollbar.value = value.y;
