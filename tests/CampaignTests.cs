@@ -131,7 +131,7 @@ public class CampaignTests
         Assert.Contains("Canvas/HelpPanel: active=True", p.output);
         Assert.Contains(Button + ": active=True pos=(-130, 0)", p.output);
         Assert.Contains("Canvas/HelpPanel: active=False", p.output);
-        Assert.Contains("Canvas/TutorialUI: active=True pos=(0, 0) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000)\n", p.output);
+        Assert.Contains("Canvas/TutorialUI: active=True pos=(0, 0) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000) image=1280x720\n", p.output);
         Assert.Matches("Normal\\(Clone\\): active=True pos=\\(-1\\.[0-9]+, -5\\.[0-9]+, -1\\)[^\n]*\nNormal\\(Clone\\): active=True pos=\\(0, 0, -1\\)", p.output);
     }
 

@@ -10,7 +10,7 @@ public class StartAndMenuTests
         var p = new PlayerRun();
         p.Run(null, "print Canvas/Logo", "wait 1.2", "print Canvas/Logo", "wait 3.6", "print Canvas/Logo", "wait 1");
         Assert.StartsWith("scene Intro", p.output);
-        Assert.Contains("Canvas/Logo: active=True pos=(0, 0) fill=1 color=RGBA(1.000, 1.000, 1.000, 0.000)\n" +
+        Assert.Contains("Canvas/Logo: active=True pos=(0, 0) fill=1 color=RGBA(1.000, 1.000, 1.000, 0.000) image=512x256\n" +
             "Canvas/Logo: active=True pos=(0, 0) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000)", p.output);
         Assert.Contains("RGBA(1.000, 1.000, 1.000, 0.0", p.output.Substring(p.output.LastIndexOf("Canvas/Logo")));
         Assert.EndsWith("scene Menu\nSoundManager (SoundManager)\n", p.output);
@@ -88,6 +88,6 @@ public class StartAndMenuTests
         p.Run("LevelMap", "wait 0.1", "print Canvas/Popup");
         Assert.Contains("Canvas/Popup: active=False", p.output);
         p.Run("PlayOrDesign", "click Canvas/DesignButton");
-        Assert.Contains("Scene 'AvatarsAndLevelsList' couldn't be loaded", p.output);
+        Assert.EndsWith("scene AvatarsAndLevelsList\n", p.output);
     }
 }
