@@ -34,6 +34,7 @@ public static class Program
         Assets.Register();
         Campaign.Register();
         Avatars.Register();
+        LevelObjects.Register();
         SceneManager.activeSceneChanged += (from, to) => Debug.output("scene " + to.name);
         Scenes.Register();
     }

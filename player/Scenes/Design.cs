@@ -63,6 +63,7 @@ public static partial class Scenes
         list.avatarThumbnailPrefab = avatarThumbnail;
         list.deleteConfirmPrefab = deleteConfirm;
         list.loadingOverlay = Make.LoadingOverlay(canvas);
+        LevelListHalf(canvas);
     }
 
     static void AvatarCreator()

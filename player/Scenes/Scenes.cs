@@ -16,6 +16,7 @@ public static partial class Scenes
         Add("LevelFailed", LevelFailed);
         Add("AvatarsAndLevelsList", AvatarsAndLevelsList);
         Add("AvatarCreator", AvatarCreator);
+        Add("LevelCreator", LevelCreator);
         RegisterLevels();
     }
 

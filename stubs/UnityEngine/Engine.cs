@@ -456,7 +456,10 @@ namespace UnityEngine
             CallAll("Update");
             RunInvokes();
             RunCoroutines(false);
+            // Scripts made during this frame start before LateUpdate and the end of the frame.
+            foreach (var b in behaviours.ToList()) RunStart(b);
             CallAll("LateUpdate");
+            foreach (var b in behaviours.ToList()) RunStart(b);
             RunCoroutines(true);
             foreach (var td in timedDestroy.ToList())
                 if (Time.time >= td.time) { timedDestroy.Remove(td); pendingDestroy.Add(td.obj); }

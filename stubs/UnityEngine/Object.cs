@@ -181,11 +181,11 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
+        /// <summary>A 3D primitive: plain here, a renderer with nothing to draw (its 3D collider has no part in 2D physics).</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
             go.AddComponent<SpriteRenderer>();
-            if (type == PrimitiveType.Sphere) go.AddComponent<CircleCollider2D>(); else go.AddComponent<BoxCollider2D>();
             return go;
         }
     }
