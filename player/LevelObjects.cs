@@ -93,6 +93,11 @@ public static class LevelObjects
         Add("Ledge", LevelObjectCategory.GROUND, g => Editable(g, 5, 1, true, true), g => Sprite(g, 5, 1, 1));
         Add("Cactus", LevelObjectCategory.OBSTACLE, g => Editable(g, 1, 3, true, false), g => Sprite(g, 1, 3, 1));
         Add("Palm", LevelObjectCategory.OBSTACLE, g => Editable(g, 2, 4, true, false), g => Sprite(g, 2, 4, 1));
+        Add("Balloon", LevelObjectCategory.OBSTACLE, g =>
+        {
+            Editable(g, 1, 1.5f, true, false);
+            g.GetComponent<EditorLevelObject>().snapToGroundOnly = false;
+        }, g => Sprite(g, 1, 1.5f, 1));
         Avatars.assetList.levelObjects = all.Select(o => new NamePath { name = o.name, path = Avatars.LevelObjectFolder }).ToArray();
     }
 

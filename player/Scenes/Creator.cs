@@ -37,9 +37,10 @@ public static partial class Scenes
         Make.Camera().name = "EditorCamera";
         Make.EventSystem();
         Make.Add<LevelCreatorSharedParams>("LevelCreatorSharedParams");
-        var creatorObject = Make.Obj("LevelCreator");
-        var editor = creatorObject.AddComponent<LevelEditor>();
-        var creator = creatorObject.AddComponent<LevelCreator>();
+        // The creator sits on the canvas whose panels hold its buttons, as it looks them up below itself.
+        var canvas = Make.Canvas();
+        var editor = canvas.gameObject.AddComponent<LevelEditor>();
+        var creator = canvas.gameObject.AddComponent<LevelCreator>();
         editor.levelEditCamera = Camera.main;
         editor.levelEditCamera.transform.position = new Vector3(5, 2, -10);
         foreach (var (field, layer) in new[] { ("levelEditAreaLayer", LevelObjects.EditArea), ("placedObjectLayer", LevelObjects.Placed),
@@ -50,7 +51,7 @@ public static partial class Scenes
             var overlay = new GameObject("ObjectOverlay", typeof(RectTransform));
             overlay.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
             var ui = overlay.AddComponent<LevelEditorObjectOverlayUI>();
-            ui.closeButton = Make.Button(overlay.transform, "Close", 0, 0, 0.6f, 0.6f, ui.onCloseClick);
+            ui.closeButton = Make.Button(overlay.transform, "Close", 1.2f, 1.2f, 0.6f, 0.6f, ui.onCloseClick);
             ui.selectionBoxPrefab = Campaign.Prefab("SelectionBox", g => g.AddComponent<OverlayUIDrawer>());
             return overlay;
         });
@@ -63,7 +64,6 @@ public static partial class Scenes
         capture.enabled = false;
         capture.gameObject.AddComponent<LevelCaptureCam>();
 
-        var canvas = Make.Canvas();
         creator.panel = Make.UI(canvas, "Panel", -10, 0, 320, 700);
         creator.panelToggleButton = Make.Button(canvas, "PanelToggle", 180, 0, 40, 120);
         var sections = Make.UI(creator.panel, "Sections", 0, 0, 300, 600);
