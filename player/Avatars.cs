@@ -54,6 +54,7 @@ public static class Avatars
             p.stretchSound = Make.Clip(p.name + "Stretch");
             p.dropSound = Make.Clip(p.name + "Drop");
             p.tapSounds = new[] { Make.Clip(p.name + "Tap") };
+            p.speedMultiplier = 8;
             properties[i] = p;
             Resources.Register("Data/AvatarProperties/" + p.name, p);
             Part(shapeNames[i], AvatarPartCategory.SHAPE, 200 + 20 * i, 200 + 40 * i, 0, false,

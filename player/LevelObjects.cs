@@ -44,7 +44,8 @@ public static class LevelObjects
         return lo;
     }
 
-    /// <summary>A background: its sprite, the ground, the sling at the left and the parent of the placed objects.</summary>
+    /// <summary>A background: its sprite, the ground, the sling at the left and the parent of the placed objects.
+    /// For play the ground splats turds and the sling has its bands, thread and projectile point.</summary>
     static void Background(GameObject g, bool play)
     {
         Sprite(g, 70, 14, -10);
@@ -57,7 +58,32 @@ public static class LevelObjects
         ground.AddComponent<BoxCollider2D>().size = new Vector2(70, 2);
         bg.groundCollider = ground.GetComponent<Collider2D>();
         bg.gameplayObjectsParent = Child(g, "Objects", -27, -2).transform;
-        Child(g, "Slingshot", -27, -3.5f).AddComponent<SlingshotRef>();
+        var sling = Child(g, "Slingshot", -27, -3.5f).AddComponent<SlingshotRef>();
+        if (!play) return;
+        Splats(ground, true);
+        SpriteRenderer Part(string name, float x) { var p = Child(sling.gameObject, name, x, 1.5f); return Sprite(p, 0.2f, 0.6f, 2); }
+        sling.slingBack = Part("SlingBack", 0.3f);
+        sling.slingFront = Part("SlingFront", -0.3f);
+        sling.lineBack = sling.slingBack.gameObject.AddComponent<LineRenderer>();
+        sling.lineFront = sling.slingFront.gameObject.AddComponent<LineRenderer>();
+        sling.lineBack.enabled = sling.lineFront.enabled = false;
+        sling.thread = Child(sling.gameObject, "thread", 0, 1.4f);
+        sling.projectileInitPosTransform = Child(sling.gameObject, "ProjectilePoint", 0, 1.2f).transform;
+    }
+
+    /// <summary>What a turd splats on in play.</summary>
+    static void Splats(GameObject g, bool ground)
+    {
+        typeof(TurdSplat).GetField("isGround", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(g.AddComponent<TurdSplat>(), ground);
+        g.AddComponent<ProjectileCollider>();
+    }
+
+    static void Solid(GameObject g, float w, float h)
+    {
+        Sprite(g, w, h, 1);
+        g.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+        Splats(g, false);
     }
 
     static void Editable(GameObject g, float w, float h, bool groundOnly, bool flatTop, Action<EditorLevelObject> more = null)
@@ -88,16 +114,22 @@ public static class LevelObjects
         {
             Editable(g, 1.5f, 2, false, false, e => e.isToilet = true);
             g.tag = "EditorObjectToilet";
-        }, g => Sprite(g, 1.5f, 2, 1));
-        Add("Crate", LevelObjectCategory.GROUND, g => Editable(g, 3, 2, true, true), g => Sprite(g, 3, 2, 1));
-        Add("Ledge", LevelObjectCategory.GROUND, g => Editable(g, 5, 1, true, true), g => Sprite(g, 5, 1, 1));
-        Add("Cactus", LevelObjectCategory.OBSTACLE, g => Editable(g, 1, 3, true, false), g => Sprite(g, 1, 3, 1));
-        Add("Palm", LevelObjectCategory.OBSTACLE, g => Editable(g, 2, 4, true, false), g => Sprite(g, 2, 4, 1));
+        }, g =>
+        {
+            Sprite(g, 1.5f, 2, 1);
+            g.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 2);
+            g.AddComponent<Animator>();
+            g.AddComponent<ToiletCollider>();
+        });
+        Add("Crate", LevelObjectCategory.GROUND, g => Editable(g, 3, 2, true, true), g => Solid(g, 3, 2));
+        Add("Ledge", LevelObjectCategory.GROUND, g => Editable(g, 5, 1, true, true), g => Solid(g, 5, 1));
+        Add("Cactus", LevelObjectCategory.OBSTACLE, g => Editable(g, 1, 3, true, false), g => Solid(g, 1, 3));
+        Add("Palm", LevelObjectCategory.OBSTACLE, g => Editable(g, 2, 4, true, false), g => Solid(g, 2, 4));
         Add("Balloon", LevelObjectCategory.OBSTACLE, g =>
         {
             Editable(g, 1, 1.5f, true, false);
             g.GetComponent<EditorLevelObject>().snapToGroundOnly = false;
-        }, g => Sprite(g, 1, 1.5f, 1));
+        }, g => Solid(g, 1, 1.5f));
         Avatars.assetList.levelObjects = all.Select(o => new NamePath { name = o.name, path = Avatars.LevelObjectFolder }).ToArray();
     }
 

@@ -17,6 +17,9 @@ public static partial class Scenes
         Add("AvatarsAndLevelsList", AvatarsAndLevelsList);
         Add("AvatarCreator", AvatarCreator);
         Add("LevelCreator", LevelCreator);
+        Add("LevelPreview", LevelPreview);
+        Add("EditorLevelComplete", EditorLevelComplete);
+        Add("EditorLevelFailed", EditorLevelFailed);
         RegisterLevels();
     }
 
