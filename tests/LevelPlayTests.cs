@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+/// <summary>The level list and playing a made level, through the player.</summary>
+public class LevelPlayTests
+{
+    const string Row = "Canvas/Levels/Scroll/Content/";
+    const string Flying = "LevelContainer/Desert(Clone)/Objects/Turd(Clone)";
+    static readonly string[] Open = { "wait 0.3", "click " + Row + "LevelThumbnail(Clone)", "wait 0.1" };
+    static readonly string[] Play = { "wait 0.3", "click " + Row + "LevelThumbnail(Clone)", "wait 0.1", "click Canvas/LevelPopup/Play", "wait 5" };
+
+    /// <summary>A turn: the front turd onto the sling, then a full pull at the given screen direction.</summary>
+    static string[] Throw(int dx, int dy, params string[] after) =>
+        new[] { "click Turd(Clone)", "wait 1", "press " + Flying, "move " + dx + " " + dy, "release" }.Concat(after).ToArray();
+
+    static string[] All(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
+
+    [Fact]
+    public void TheListShowsLevelsOpensThePopupAndDeletesOnYes()
+    {
+        var p = new PlayerRun();
+        var file = LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd });
+        var image = Path.Combine(p.dataPath, "levels", "images", "L1.png");
+        Directory.CreateDirectory(Path.GetDirectoryName(image));
+        File.WriteAllBytes(image, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources/OldTurdData/images/normal.png")));
+        p.Run("AvatarsAndLevelsList", All(Open, new[] { "print Canvas/LevelPopup/Name", "print Canvas/LevelPopup/Thumbnail", "print " + Row + "LevelThumbnail(Clone)/name",
+            "print " + Row + "LevelThumbnail(Clone)/Image", "click Canvas/LevelPopup/Close", "print Canvas/LevelPopup", "press Canvas/Levels/Next", "wait 0.2",
+            "release", "print Canvas/Levels/Scroll/Content", "click " + Row + "LevelThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/No", "wait 0.1",
+            "print " + Row + "LevelThumbnail(Clone)", "click " + Row + "LevelThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/Yes", "wait 0.1",
+            "print " + Row + "LevelThumbnail(Clone)", "click " + Row + "New", "wait 0.5", "print Canvas/Toast/Text" }));
+        Assert.Contains("Canvas/LevelPopup/Name: active=True pos=(200, 100) text=\"L1 level\"", p.output);
+        Assert.Contains("image=64x64", p.Line("Canvas/LevelPopup/Thumbnail"));
+        Assert.Contains("text=\"L1 level\"", p.Line(Row + "LevelThumbnail(Clone)/name"));
+        Assert.Contains("image=64x64", p.Line(Row + "LevelThumbnail(Clone)/Image"));
+        Assert.Contains("Canvas/LevelPopup: active=False", p.output);
+        Assert.Contains("Canvas/Levels/Scroll/Content: active=True pos=(-1000, 0)", p.output);
+        Assert.Contains(Row + "LevelThumbnail(Clone): active=True", p.output);
+        Assert.Contains("no object " + Row + "LevelThumbnail(Clone)", p.output);
+        Assert.False(File.Exists(file));
+        Assert.False(File.Exists(image));
+        Assert.Contains("scene LevelCreator", p.output);
+        Assert.Contains("text=\"Start by selecting a background\"", p.output);
+    }
+
+    [Fact]
+    public void PlayRefusesALevelWithoutAToiletOrATurdElsePadsTheTurdsAndPlays()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new float[0], new[] { LevelFiles.Turd });
+        p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 1", "print Canvas/LevelPopup/Message/Text", "print Canvas/LevelPopup/Message",
+            "press 100 100", "release", "wait 0.1", "print Canvas/LevelPopup/Message" }));
+        Assert.Contains("text=\"Add atleast one toilet to play this level.\"", p.output);
+        Assert.Contains("Canvas/LevelPopup/Message: active=True", p.output);
+        Assert.Contains("Canvas/LevelPopup/Message: active=False", p.output);
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new string[0]);
+        p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 0.5", "print Canvas/LevelPopup/Message/Text" }));
+        Assert.Contains("text=\"Add atleast one turd to play this level.\"", p.output);
+        var file = LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd, LevelFiles.Speeder });
+        p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 0.5" }));
+        Assert.EndsWith("scene LevelPreview\n", p.output);
+        var json = File.ReadAllText(file);
+        Assert.Contains("\"canPlayLevel\":true", json);
+        Assert.Equal(5, json.Split("\"avatarName\":\"speeder\"").Length - 1);
+    }
+
+    [Fact]
+    public void ImportPlaysALevelFromTheClipboardAndIgnoresOtherText()
+    {
+        var p = new PlayerRun();
+        var level = Convert.ToBase64String(Encoding.UTF8.GetBytes(LevelFiles.Json("Shared", new[] { 45f }, Enumerable.Repeat(LevelFiles.Turd, 6).ToArray())));
+        p.Run("AvatarsAndLevelsList", "wait 0.3", "clipboard hello", "click Canvas/Import", "wait 0.5",
+            "clipboard see ##ATLEVELSTART##" + level + "##ATLEVELEND## here", "click Canvas/Import", "wait 0.5", "print LevelContainer/Desert(Clone)/Objects/Toilet(Clone)",
+            "print Turd(Clone)[5]");
+        Assert.Contains("Cannot parse data\n", p.output);
+        Assert.Contains("scene LevelPreview", p.output);
+        Assert.Contains("LevelContainer/Desert(Clone)/Objects/Toilet(Clone): active=True pos=(45, -2)", p.output);
+        Assert.Contains("Turd(Clone)[5]: active=True", p.output);
+        Assert.False(Directory.Exists(Path.Combine(p.dataPath, "levels")) && Directory.GetFiles(Path.Combine(p.dataPath, "levels")).Length > 0);
+    }
+
+    [Fact]
+    public void AMadeLevelIsPlayedTurdByTurdWithItsPowersAndACameraThatFollows()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Speeder });
+        p.Run("AvatarsAndLevelsList", "wait 0.3", "click " + Row + "LevelThumbnail(Clone)", "wait 0.1", "click Canvas/LevelPopup/Play", "wait 0.3",
+            "print CameraContainer", "print Canvas/BlackOverlay", "print ProjectileBaseUI/Base", "print Turd(Clone)[0]", "print Turd(Clone)[5]", "wait 4.7",
+            "print Canvas/BlackOverlay", "print CameraContainer", "print ProjectileBaseUI/Base", "print Turd(Clone)[0]", "click Turd(Clone)", "wait 1",
+            "print " + Flying, "print Turd(Clone)[0]", "press " + Flying, "move -5 5", "release", "print " + Flying,
+            "press " + Flying, "move -260 -150", "print LevelContainer/Desert(Clone)/Slingshot/SlingBack", "print PoolDump/Dot(Clone)[9]", "release", "wait 0.5",
+            "print " + Flying, "press 640 650", "release", "print " + Flying, "print CameraContainer");
+        Assert.Contains("CameraContainer: active=True pos=(45, 0, -8.5)", p.output);
+        Assert.Contains("Canvas/BlackOverlay: active=True", p.output);
+        Assert.Contains("ProjectileBaseUI/Base: active=False", p.output);
+        Assert.Contains("Turd(Clone)[0]: active=True pos=(-4, -2.9)", p.output);
+        Assert.Contains("Turd(Clone)[5]: active=True pos=(-8.5, -2.9)", p.output);
+        Assert.Contains("Canvas/BlackOverlay: active=False", p.output);
+        Assert.Contains("ProjectileBaseUI/Base: active=True", p.output);
+        Assert.Contains("Turd(Clone)[0]: active=True pos=(-4, -2.54)", p.output);
+        Assert.Equal(2, p.output.Split(Flying + ": active=True pos=(0, 0.06)").Length - 1);
+        Assert.Contains("line=(0.30, 0.00, 0.00)->", p.output);
+        Assert.Contains("PoolDump/Dot(Clone)[9]: active=True", p.output);
+        var speeds = p.output.Split('\n').Where(l => l.StartsWith(Flying) && l.Contains("v=(")).Select(l => l.Substring(l.IndexOf("v=("))).ToArray();
+        Assert.Equal("v=(21.4, 6) tag=Projectile", speeds[speeds.Length - 2]);
+        Assert.Equal("v=(40.6, 11.2) tag=Projectile", speeds[speeds.Length - 1]);
+        Assert.DoesNotContain("CameraContainer: active=True pos=(0,", p.output.Substring(p.output.LastIndexOf("CameraContainer")));
+    }
+}
