@@ -110,3 +110,88 @@ public class LevelPlayTests
         Assert.DoesNotContain("CameraContainer: active=True pos=(0,", p.output.Substring(p.output.LastIndexOf("CameraContainer")));
     }
 }
+
+public class LevelPlayEndTests
+{
+    const string Row = "Canvas/Levels/Scroll/Content/";
+    const string Flying = "LevelContainer/Desert(Clone)/Objects/Turd(Clone)";
+
+    static string[] Throw(int dx, int dy, float wait, params string[] after) =>
+        new[] { "click Turd(Clone)", "wait 1", "press " + Flying, "move " + dx + " " + dy, "release", "wait " + wait }.Concat(after).ToArray();
+    static readonly string[] Play = { "wait 0.3", "click " + Row + "LevelThumbnail(Clone)", "wait 0.1", "click Canvas/LevelPopup/Play", "wait 5" };
+    static string[] IntoToilet(params string[] after) => Throw(-260, -150, 3.5f, after);
+    static string[] OntoGround(params string[] after) => Throw(-282, -103, 3.5f, after);
+
+    [Fact]
+    public void TurdsFillAndCloseAToiletSplatOnItAndTheGroundAndLeaveBeyondTheRightBound()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f, 52f, 58f }, new[] { LevelFiles.Turd, LevelFiles.Turd, LevelFiles.Turd, LevelFiles.Turd, LevelFiles.Speeder });
+        const string toilet = "LevelContainer/Desert(Clone)/Objects/Toilet(Clone)";
+        p.Run("AvatarsAndLevelsList", Play.Concat(IntoToilet("print Canvas/ToiletFillList/ClosetUI(Clone)/Fill"))
+            .Concat(IntoToilet("print Canvas/ToiletFillList/ClosetUI(Clone)/Fill", "print ClosetFillFX(Clone)")).Concat(IntoToilet("print " + toilet + "/Splatter(Clone)"))
+            .Concat(OntoGround("print LevelContainer/Desert(Clone)/Ground/GroundSplatter(Clone)"))
+            .Concat(Throw(-260, -150, 0.5f, "press 640 650", "release", "wait 3.5", "print " + Flying)).ToArray());
+        Assert.Contains("Canvas/ToiletFillList/ClosetUI(Clone)/Fill: active=True pos=(0, 0) fill=0.5", p.output);
+        Assert.Contains("Canvas/ToiletFillList/ClosetUI(Clone)/Fill: active=True pos=(0, 0) fill=1", p.output);
+        Assert.Contains("ClosetFillFX(Clone): active=True", p.output);
+        Assert.Contains(toilet + "/Splatter(Clone): active=True", p.output);
+        Assert.Contains("LevelContainer/Desert(Clone)/Ground/GroundSplatter(Clone): active=True", p.output);
+        Assert.EndsWith("no object " + Flying + "\n", p.output);
+    }
+
+    [Fact]
+    public void AShareAboveThreeTenthsWinsWithStarsAndScoreElseTheLevelIsFailed()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd });
+        var ground = Enumerable.Range(0, 4).SelectMany(i => OntoGround());
+        p.Run("AvatarsAndLevelsList", Play.Concat(IntoToilet()).Concat(IntoToilet()).Concat(ground)
+            .Concat(new[] { "wait 1.2", "print Canvas/Star1", "print Canvas/Star2", "wait 3", "print Canvas/Score", "click Canvas/Restart", "wait 0.5" }).ToArray());
+        Assert.Contains("LEVEL WON\nscene EditorLevelComplete", p.output);
+        Assert.Contains("Canvas/Star1: active=True pos=(-150, 60) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000) image=120x120\n", p.output);
+        Assert.Contains("Canvas/Star2: active=True pos=(0, 60) enabled=False", p.output);
+        Assert.Matches("Canvas/Score: active=True pos=\\(0, -60\\) text=\"SCORE: [1-5][0-9][0-9]\"", p.output);
+        Assert.EndsWith("scene LevelPreview\n", p.output);
+
+        var loss = new PlayerRun();
+        LevelFiles.Write(loss.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd });
+        loss.Run("AvatarsAndLevelsList", Play.Concat(IntoToilet()).Concat(Enumerable.Range(0, 5).SelectMany(i => OntoGround()))
+            .Concat(new[] { "wait 1", "print Canvas/Message", "click Canvas/Back", "wait 0.5" }).ToArray());
+        Assert.Contains("GAMEOVER\nscene EditorLevelFailed", loss.output);
+        Assert.EndsWith("scene AvatarsAndLevelsList\n", loss.output);
+    }
+
+    [Fact]
+    public void FromTheCreatorTheEndIsAToastAndBackReturnsToTheLevelInTheCreator()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, Enumerable.Repeat(LevelFiles.Turd, 6).ToArray());
+        var turns = Enumerable.Range(0, 6).SelectMany(i => OntoGround());
+        p.Run("AvatarsAndLevelsList", new[] { "wait 0.3", "click " + Row + "LevelThumbnail(Clone)", "wait 0.1", "click Canvas/LevelPopup/Edit", "wait 0.5",
+            "click Canvas/Preview", "wait 5" }.Concat(turns).Concat(new[] { "wait 1", "print Canvas/Toast/Text", "click Canvas/Back", "wait 0.5",
+            "print LevelContainer/Desert(Clone)/Objects/Toilet(Clone)" }).ToArray());
+        var scenes = string.Join(",", p.output.Split('\n').Where(l => l.StartsWith("scene ")));
+        Assert.Equal("scene AvatarsAndLevelsList,scene LevelCreator,scene LevelPreview,scene LevelCreator", scenes);
+        Assert.Contains("Canvas/Toast/Text: active=True pos=(0, 0) text=\"Go back to continue editing or to save your level\"", p.output);
+        Assert.Contains("LevelContainer/Desert(Clone)/Objects/Toilet(Clone): active=True pos=(45, -2)", p.output);
+    }
+
+    [Fact]
+    public void TheCameraZoomsAndPansByButtonsDragAndPinchInsideItsBounds()
+    {
+        var p = new PlayerRun();
+        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd });
+        p.Run("AvatarsAndLevelsList", Play.Concat(new[] { "print CameraContainer", "press Canvas/WebGLUI/ZoomOut", "wait 1", "release", "print CameraContainer",
+            "press Canvas/WebGLUI/PanRight", "wait 1", "release", "print CameraContainer", "press 640 360", "move 300 0", "release", "print CameraContainer",
+            "pinch 400", "print CameraContainer", "press Canvas/WebGLUI/PanRight", "wait 8", "release", "print CameraContainer" }).ToArray());
+        var camera = p.output.Split('\n').Where(l => l.StartsWith("CameraContainer")).ToArray();
+        Assert.Equal(6, camera.Length);
+        Assert.EndsWith("pos=(2.67, 0, -7.65)", camera[0]);
+        Assert.EndsWith("pos=(2.67, 0, -10)", camera[1]);
+        Assert.EndsWith("pos=(12.84, 0, -10)", camera[2]);
+        Assert.EndsWith("pos=(3.84, 0, -10)", camera[3]);
+        Assert.EndsWith("pos=(3.84, 0, -7)", camera[4]);
+        Assert.EndsWith("pos=(45, 0, -7)", camera[5]);
+    }
+}
