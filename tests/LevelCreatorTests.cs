@@ -148,7 +148,7 @@ public class LevelCreatorTests
         Assert.Contains("\"canPlayLevel\":true", json);
         var first = json.Substring(json.IndexOf("\"avatarName\":\"") + 14, 12);
         Assert.Equal(6, json.Split("\"avatarName\":\"" + first.Substring(0, first.IndexOf('"'))).Length - 1);
-        Assert.Contains("LevelPreview", p.output);
+        Assert.Contains("scene LevelPreview", p.output);
     }
 
     [Fact]
