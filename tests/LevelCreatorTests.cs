@@ -131,6 +131,9 @@ public class LevelCreatorTests
         Assert.Contains("SelectedTurd(Clone)/name: active=True", p.output);
         Assert.Contains("input=\"Windy\"", p.output);
         Assert.Equal(file, Directory.GetFiles(Path.Combine(p.dataPath, "levels")).Single());
+        p.Run("AvatarsAndLevelsList", "wait 0.3", "click Canvas/Levels/Scroll/Content/LevelThumbnail(Clone)", "wait 0.1", "click Canvas/LevelPopup/Edit",
+            "wait 0.5", "click Canvas/Save", "wait 0.1", "type Canvas/NameEntryDialog/Panel/Name Breezy", "click Canvas/NameEntryDialog/Panel/Ok", "wait 0.5");
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(p.dataPath, "levels")).Length);
     }
 
     [Fact]
