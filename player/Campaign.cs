@@ -21,6 +21,14 @@ public static class Campaign
         return g;
     });
 
+    /// <summary>The pool of dots, collision particles and closet fill effects a level scene holds.</summary>
+    public static void Pool() => Make.Add<PoolManager>("PoolManager").poolItems = new[]
+    {
+        new PoolManager.PoolItem { prefab = dot, count = 20 },
+        new PoolManager.PoolItem { prefab = collisionParticle, count = 5 },
+        new PoolManager.PoolItem { prefab = closetFillFX, count = 3 },
+    };
+
     static SpriteRenderer Sprite(GameObject g, int w, int h, int order = 0)
     {
         var r = g.AddComponent<SpriteRenderer>();

@@ -106,6 +106,18 @@ public static class Make
         return t;
     }
 
+    /// <summary>A button held down: its pointer down and up wired as the scene would, through an EventTrigger.</summary>
+    public static void Held(Transform parent, string name, float x, float y, UnityAction down, UnityAction up)
+    {
+        var trigger = Image(parent, name, x, y, 90, 90).gameObject.AddComponent<EventTrigger>();
+        foreach (var (id, call) in new[] { (EventTriggerType.PointerDown, down), (EventTriggerType.PointerUp, up) })
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddPersistentListener(call);
+            trigger.triggers.Add(entry);
+        }
+    }
+
     /// <summary>The full-screen loading overlay with its turning circle, hidden until shown.</summary>
     public static LoadingOverlay LoadingOverlay(Transform canvas)
     {

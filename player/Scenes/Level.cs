@@ -96,13 +96,7 @@ public static partial class Scenes
             Make.Add<SlowdownCam>("SlowdownCam", null, 25 + 8 * i, 0).radius = 4f;
         }
 
-        var pool = Make.Add<PoolManager>("PoolManager");
-        pool.poolItems = new[]
-        {
-            new PoolManager.PoolItem { prefab = Campaign.dot, count = 20 },
-            new PoolManager.PoolItem { prefab = Campaign.collisionParticle, count = 5 },
-            new PoolManager.PoolItem { prefab = Campaign.closetFillFX, count = 3 },
-        };
+        Campaign.Pool();
         Make.Add<PreviousTrajectoryManager>("PreviousTrajectoryManager").dotPrefab = Campaign.dot;
 
         // The UI: projectile row, closet bars, exit prompt and button, cheat, camera buttons, help.
@@ -125,20 +119,10 @@ public static partial class Scenes
         var webPanel = Make.Image(canvas, "WebGLUI", 520, -240, 220, 220);
         var web = webPanel.gameObject.AddComponent<WebGLUI>();
         webPanel.gameObject.AddComponent<BlockInputByCanvas>();
-        void Held(string name, float x, float y, UnityEngine.Events.UnityAction down, UnityEngine.Events.UnityAction up)
-        {
-            var trigger = Make.Image(webPanel.transform, name, x, y, 90, 90).gameObject.AddComponent<EventTrigger>();
-            var d = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
-            d.callback.AddPersistentListener(down);
-            var u = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
-            u.callback.AddPersistentListener(up);
-            trigger.triggers.Add(d);
-            trigger.triggers.Add(u);
-        }
-        Held("ZoomIn", -55, 55, web.OnZoomInDown, web.OnZoomUp);
-        Held("ZoomOut", 55, 55, web.OnZoomOutDown, web.OnZoomUp);
-        Held("PanLeft", -55, -55, web.OnPanLeftDown, web.OnPanUp);
-        Held("PanRight", 55, -55, web.OnPanRightDown, web.OnPanUp);
+        Make.Held(webPanel.transform, "ZoomIn", -55, 55, web.OnZoomInDown, web.OnZoomUp);
+        Make.Held(webPanel.transform, "ZoomOut", 55, 55, web.OnZoomOutDown, web.OnZoomUp);
+        Make.Held(webPanel.transform, "PanLeft", -55, -55, web.OnPanLeftDown, web.OnPanUp);
+        Make.Held(webPanel.transform, "PanRight", 55, -55, web.OnPanRightDown, web.OnPanUp);
         if (data.GetThemeAsInt() == 1 && data.level == 1)
         {
             var tutorial = Make.Image(canvas, "TutorialUI", 0, 0, Screen.width, Screen.height);

@@ -46,13 +46,7 @@ public static partial class Scenes
         baseUI.baseObject.SetActive(false);
         baseUI.slots = new Transform[6];
         for (int i = 0; i < 6; i++) baseUI.slots[i] = Make.Obj("Slot" + i, baseUI.transform, 2 - 0.9f * i, 0).transform;
-        var pool = Make.Add<PoolManager>("PoolManager");
-        pool.poolItems = new[]
-        {
-            new PoolManager.PoolItem { prefab = Campaign.dot, count = 20 },
-            new PoolManager.PoolItem { prefab = Campaign.collisionParticle, count = 5 },
-            new PoolManager.PoolItem { prefab = Campaign.closetFillFX, count = 3 },
-        };
+        Campaign.Pool();
 
         var canvas = Make.Canvas();
         manager.toiletFillListUI = Make.UI(canvas, "ToiletFillList", 400, 300, 10, 10).gameObject;
@@ -63,20 +57,10 @@ public static partial class Scenes
         preview.backButton = Make.Button(canvas, "Back", -580, 300, 100, 100);
         var webPanel = Make.Image(canvas, "WebGLUI", 520, -240, 220, 220);
         var web = webPanel.gameObject.AddComponent<WebGLUILevelEditor>();
-        void Held(string name, float x, float y, UnityEngine.Events.UnityAction down, UnityEngine.Events.UnityAction up)
-        {
-            var trigger = Make.Image(webPanel.transform, name, x, y, 90, 90).gameObject.AddComponent<EventTrigger>();
-            var d = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
-            d.callback.AddPersistentListener(down);
-            var u = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
-            u.callback.AddPersistentListener(up);
-            trigger.triggers.Add(d);
-            trigger.triggers.Add(u);
-        }
-        Held("ZoomIn", -55, 55, web.OnZoomInDown, web.OnZoomUp);
-        Held("ZoomOut", 55, 55, web.OnZoomOutDown, web.OnZoomUp);
-        Held("PanLeft", -55, -55, web.OnPanLeftDown, web.OnPanUp);
-        Held("PanRight", 55, -55, web.OnPanRightDown, web.OnPanUp);
+        Make.Held(webPanel.transform, "ZoomIn", -55, 55, web.OnZoomInDown, web.OnZoomUp);
+        Make.Held(webPanel.transform, "ZoomOut", 55, 55, web.OnZoomOutDown, web.OnZoomUp);
+        Make.Held(webPanel.transform, "PanLeft", -55, -55, web.OnPanLeftDown, web.OnPanUp);
+        Make.Held(webPanel.transform, "PanRight", 55, -55, web.OnPanRightDown, web.OnPanUp);
         var black = Make.Image(canvas, "BlackOverlay", 0, 0, Screen.width, Screen.height);
         black.color = Color.black;
         black.gameObject.AddComponent<CanvasGroup>();
