@@ -183,11 +183,10 @@ public static class Campaign
             Obstacle<Parrot>("Parrot", 100, 100, g => Waypoints(g, new Vector3(-8, 4))),
             Obstacle<AnimatedObstacle>("Windmill", 200, 400, g =>
             {
-                var clip = new AnimationClip { name = "spin", length = 2f };
                 g.GetComponent<AnimatedObstacle>().animations = new[]
                 {
-                    new ObstacleAnimationDuration { clip = clip, time = 2f },
-                    new ObstacleAnimationDuration { clip = new AnimationClip { name = "rest", length = 1f }, time = 1f },
+                    new ObstacleAnimationDuration { clip = new AnimationClip { name = "spin" }, time = 2f },
+                    new ObstacleAnimationDuration { clip = new AnimationClip { name = "rest" }, time = 1f },
                 };
             }),
             Prefab("Cactus", g =>

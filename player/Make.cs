@@ -44,9 +44,7 @@ public static class Make
 
     public static EventSystem EventSystem()
     {
-        var es = Add<EventSystem>("EventSystem");
-        es.gameObject.AddComponent<StandaloneInputModule>();
-        return es;
+        return Add<EventSystem>("EventSystem");
     }
 
     /// <summary>A screen-space canvas: its children's positions are pixels from the screen's centre.</summary>
@@ -57,7 +55,6 @@ public static class Make
         rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         rt.sizeDelta = new Vector2(Screen.width, Screen.height);
         go.AddComponent<Canvas>().sortingOrder = order;
-        go.AddComponent<GraphicRaycaster>();
         return rt;
     }
 

@@ -28,7 +28,6 @@ public static class Program
         for (int i = 0; i < layers.Length; i++) LayerMask.names[8 + i] = layers[i];
         SortingLayer.names = new[] { "Background", "Default", "Foreground", "UI" };
         Application.version = "0.7.9";
-        Application.productName = "Game";
         Screen.width = 1280;
         Screen.height = 720;
         Assets.Register();
@@ -102,10 +101,7 @@ public static class Program
                 break;
             case "type":
                 var sp = arg.IndexOf(' ');
-                var field = Find(sp < 0 ? arg : arg.Substring(0, sp)).GetComponent<InputField>();
-                field.Select();
-                field.text = sp < 0 ? "" : arg.Substring(sp + 1);
-                field.DeactivateInputField();
+                Find(sp < 0 ? arg : arg.Substring(0, sp)).GetComponent<InputField>().text = sp < 0 ? "" : arg.Substring(sp + 1);
                 Frames(1);
                 break;
             case "clipboard":

@@ -19,7 +19,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour b, string name, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly List<(Object obj, float time)> timedDestroy = new List<(Object, float)>();
         internal static bool inFrame;
         public static bool quitRequested;
 
@@ -132,11 +131,10 @@ namespace UnityEngine
 
         // ---------- destroying ----------
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (obj is null) return;
-            if (t > 0) timedDestroy.Add((obj, Time.time + t));
-            else if (!inFrame) DestroyNow(obj);
+            if (!inFrame) DestroyNow(obj);
             else if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
         }
 
@@ -296,7 +294,7 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            co.waitUntil = co.waitUntilRealtime = -1;
+            co.waitUntil = -1;
             co.endOfFrame = false;
             co.waitingOn = null;
             co.lastFrame = Time.frameCount;
@@ -311,11 +309,9 @@ namespace UnityEngine
                 {
                     case null: return;
                     case WaitForSeconds w: co.waitUntil = Time.time + w.seconds; return;
-                    case WaitForSecondsRealtime w: co.waitUntilRealtime = Time.realtimeSinceStartup + w.seconds; return;
                     case WaitForEndOfFrame _: co.endOfFrame = true; return;
                     case Coroutine c: if (c.done) continue; co.waitingOn = c; return;
                     case AsyncOperation op: if (op.isDone) continue; co.waitingOn = op; return;
-                    case CustomYieldInstruction y: co.waitingOn = y; return;
                     case IEnumerator e: co.stack.Push(e); continue;
                     default: return;
                 }
@@ -329,12 +325,10 @@ namespace UnityEngine
             if (co.endOfFrame) return endOfFrame;
             if (endOfFrame || co.lastFrame >= Time.frameCount) return false;
             if (co.waitUntil >= 0) return Time.time >= co.waitUntil;
-            if (co.waitUntilRealtime >= 0) return Time.realtimeSinceStartup >= co.waitUntilRealtime;
             switch (co.waitingOn)
             {
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
             }
             return true;
         }
@@ -360,7 +354,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour b, string name, float time, float repeat) => invokes.Add((b, name, Time.time + time, repeat));
         internal static void CancelInvoke(MonoBehaviour b, string name) => invokes.RemoveAll(i => i.b == (object)b && (name == null || i.name == name));
-        internal static bool IsInvoking(MonoBehaviour b, string name) => invokes.Any(i => i.b == (object)b && i.name == name);
 
         static void RunInvokes()
         {
@@ -448,7 +441,6 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 CallAll("FixedUpdate");
                 Physics2D.Simulate(Time.fixedDeltaTime);
-                Time.FixedStepDone();
                 Time.inFixedStep = false;
             }
             EventSystems.EventSystem.ProcessPointer();
@@ -461,8 +453,6 @@ namespace UnityEngine
             CallAll("LateUpdate");
             foreach (var b in behaviours.ToList()) RunStart(b);
             RunCoroutines(true);
-            foreach (var td in timedDestroy.ToList())
-                if (Time.time >= td.time) { timedDestroy.Remove(td); pendingDestroy.Add(td.obj); }
             foreach (var o in pendingDestroy.ToList()) DestroyNow(o);
             pendingDestroy.Clear();
             SceneManager.Update();

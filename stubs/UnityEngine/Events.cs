@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
     {
@@ -20,20 +19,16 @@ namespace UnityEngine.Events
             public object target;
             public MethodInfo method;
             public object[] fixedArgs;
-            public bool dynamic;
         }
 
         readonly List<PersistentCall> persistent = new List<PersistentCall>();
         protected readonly List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => persistent.Count;
-        public Object GetPersistentTarget(int index) => persistent[index].target as Object;
-        public string GetPersistentMethodName(int index) => persistent[index].method.Name;
         public void RemoveAllListeners() => runtime.Clear();
 
         /// <summary>What the scene wires: kept by RemoveAllListeners and copied by Instantiate.</summary>
-        protected void AddPersistent(Delegate call, object[] fixedArgs, bool dynamic) =>
-            persistent.Add(new PersistentCall { target = call.Target, method = call.Method, fixedArgs = fixedArgs, dynamic = dynamic });
+        protected void AddPersistent(Delegate call, object[] fixedArgs) =>
+            persistent.Add(new PersistentCall { target = call.Target, method = call.Method, fixedArgs = fixedArgs });
 
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
@@ -44,7 +39,6 @@ namespace UnityEngine.Events
                 {
                     target = p.target is Object o && map.TryGetValue(o, out var m) ? m : p.target,
                     method = p.method,
-                    dynamic = p.dynamic,
                     fixedArgs = p.fixedArgs?.Select(a => a is Object ao && map.TryGetValue(ao, out var am) ? am : a).ToArray(),
                 });
             return copy;
@@ -55,7 +49,7 @@ namespace UnityEngine.Events
             foreach (var p in persistent.ToList())
             {
                 if (p.target is Object o && !o) continue;
-                try { p.method.Invoke(p.target, p.dynamic ? args : p.fixedArgs); }
+                try { p.method.Invoke(p.target, p.fixedArgs); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
             foreach (var d in runtime.ToList())
@@ -72,8 +66,8 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => runtime.Add(call);
         public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void Invoke() => InvokeAll(new object[0]);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call, null, false);
-        public void AddPersistentListener<A>(UnityAction<A> call, A argument) => AddPersistent(call, new object[] { argument }, false);
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call, null);
+        public void AddPersistentListener<A>(UnityAction<A> call, A argument) => AddPersistent(call, new object[] { argument });
     }
 
     [Serializable]
@@ -82,17 +76,7 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
         public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
-        public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call, null, true);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call, null, false);
-        public void AddPersistentListener<A>(UnityAction<A> call, A argument) => AddPersistent(call, new object[] { argument }, false);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => runtime.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
-        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call, null, true);
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call, null);
+        public void AddPersistentListener<A>(UnityAction<A> call, A argument) => AddPersistent(call, new object[] { argument });
     }
 }

@@ -9,10 +9,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -23,7 +20,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -34,7 +30,6 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         public static Vector2[] fingers = new Vector2[0];
 
-        static Vector3 lastPointer;
         static bool wasDown;
         static HashSet<KeyCode> keysBefore = new HashSet<KeyCode>();
         static HashSet<KeyCode> keysNow = new HashSet<KeyCode>();
@@ -44,11 +39,6 @@ namespace UnityEngine
         static GameObject mouseTarget;
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled = true;
-        public static bool anyKey => keysNow.Count > 0 || now;
-        public static bool anyKeyDown => keysNow.Except(keysBefore).Any() || down;
-        public static Touch[] touches => m_touches;
         public static int touchCount => m_touches.Length;
         public static Touch GetTouch(int i) => m_touches[i];
         public static bool GetMouseButton(int b) => b == 0 && now;
@@ -57,7 +47,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode k) => keysNow.Contains(k);
         public static bool GetKeyDown(KeyCode k) => keysNow.Contains(k) && !keysBefore.Contains(k);
         public static bool GetKeyUp(KeyCode k) => !keysNow.Contains(k) && keysBefore.Contains(k);
-        public static float GetAxis(string axis) => 0f;
 
         internal static void BeginFrame()
         {
@@ -72,11 +61,11 @@ namespace UnityEngine
             {
                 bool had = i < lastFingers.Length;
                 var delta = had ? f[i] - lastFingers[i] : Vector2.zero;
-                touches.Add(new Touch { fingerId = i, position = f[i], deltaPosition = delta, tapCount = 1,
+                touches.Add(new Touch { fingerId = i, position = f[i], deltaPosition = delta,
                     phase = !had ? TouchPhase.Began : delta.sqrMagnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary });
             }
             for (int i = f.Length; i < lastFingers.Length; i++)
-                touches.Add(new Touch { fingerId = i, position = lastFingers[i], phase = TouchPhase.Ended, tapCount = 1 });
+                touches.Add(new Touch { fingerId = i, position = lastFingers[i], phase = TouchPhase.Ended });
             m_touches = touches.ToArray();
             lastFingers = f;
         }
@@ -85,7 +74,6 @@ namespace UnityEngine
         {
             wasDown = now;
             keysBefore = keysNow;
-            lastPointer = mousePosition;
         }
 
         /// <summary>OnMouseDown to the scripts of the collider under the mouse, OnMouseDrag while held,

@@ -9,49 +9,27 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public float gravityScale = 1f;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public bool simulated = true;
-        public bool freezeRotation;
-        public RigidbodyConstraints2D constraints;
-        public CollisionDetectionMode2D collisionDetectionMode;
-        public RigidbodyInterpolation2D interpolation;
         internal Vector2 force;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
             if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f;
         }
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { if (mode == ForceMode2D.Impulse) angularVelocity += torque / mass * Mathf.Rad2Deg; }
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void Sleep() { velocity = Vector2.zero; angularVelocity = 0; }
-        public void WakeUp() { }
-        public bool IsSleeping() => false;
     }
-
-    public class PhysicsMaterial2D : Object { public float bounciness, friction = 0.4f; }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
-        public PhysicsMaterial2D sharedMaterial;
-        public bool usedByEffector;
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>();
         public Bounds bounds => Box(transform.position);
         internal abstract Bounds Box(Vector3 at);
@@ -65,7 +43,6 @@ namespace UnityEngine
             var b = bounds;
             return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y;
         }
-        public bool IsTouching(Collider2D other) => Physics2D.Overlap(this, transform.position, other, other.transform.position, 0.01f);
         internal Bounds BoxOf(Vector2 localSize, Vector3 at)
         {
             var c = Center(at);
@@ -80,7 +57,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public float edgeRadius;
         internal override Bounds Box(Vector3 at) => BoxOf(size, at);
     }
 
@@ -105,9 +81,6 @@ namespace UnityEngine
             var c = s != null ? s.bounds.center : Vector3.zero;
             m_points = new[] { new Vector2(c.x - e.x, c.y - e.y), new Vector2(c.x - e.x, c.y + e.y), new Vector2(c.x + e.x, c.y + e.y), new Vector2(c.x + e.x, c.y - e.y) };
         }
-        public int pathCount => 1;
-        public Vector2[] GetPath(int i) => points;
-        public void SetPath(int i, Vector2[] p) => points = p;
         internal override Bounds Box(Vector3 at)
         {
             var p = points;
@@ -118,49 +91,19 @@ namespace UnityEngine
         }
     }
 
-    public class EdgeCollider2D : Collider2D
-    {
-        public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        internal override Bounds Box(Vector3 at)
-        {
-            float x0 = points.Min(q => q.x), x1 = points.Max(q => q.x), y0 = points.Min(q => q.y), y1 = points.Max(q => q.y);
-            var b = BoxOf(new Vector2(x1 - x0, Math.Max(y1 - y0, 0.01f)), at);
-            b.center += transform.rotation * Vector3.Scale(transform.lossyScale, new Vector3((x0 + x1) / 2, (y0 + y1) / 2));
-            return b;
-        }
-    }
-
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider?.attachedRigidbody;
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
         public Vector2 relativeVelocity { get; internal set; }
-        public ContactPoint2D[] contacts { get; internal set; } = new ContactPoint2D[0];
-        public bool enabled => true;
-    }
-
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Vector2 centroid { get; internal set; }
-        public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
@@ -168,8 +111,6 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 1 << 2;
         public static bool queriesHitTriggers = true;
         static HashSet<(Collider2D, Collider2D)> triggerPairs = new HashSet<(Collider2D, Collider2D)>();
         static HashSet<(Collider2D, Collider2D)> contactPairs = new HashSet<(Collider2D, Collider2D)>();
@@ -212,7 +153,7 @@ namespace UnityEngine
         {
             var all = Colliders();
             var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody2D>())
-                .Where(b => b != null && b.simulated && b.bodyType != RigidbodyType2D.Static).ToList();
+                .Where(b => b != null && b.bodyType != RigidbodyType2D.Static).ToList();
             var collisions = new List<(Collider2D self, Collider2D other, Vector2 rel)>();
             foreach (var body in bodies)
             {
@@ -223,9 +164,6 @@ namespace UnityEngine
                     body.velocity *= 1f / (1f + body.drag * dt);
                     body.force = Vector2.zero;
                 }
-                if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity = new Vector2(0, body.velocity.y);
-                if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) body.velocity = new Vector2(body.velocity.x, 0);
-                if (!body.freezeRotation && body.angularVelocity != 0) body.transform.Rotate(0, 0, body.angularVelocity * dt);
                 var from = body.transform.position;
                 var to = from + (Vector3)(body.velocity * dt);
                 if (body.bodyType == RigidbodyType2D.Dynamic)
@@ -253,7 +191,6 @@ namespace UnityEngine
                         var otherBody = hitOther.attachedRigidbody;
                         var rel = body.velocity - (otherBody != null ? otherBody.velocity : Vector2.zero);
                         body.velocity = Vector2.zero;
-                        body.angularVelocity = 0;
                         if (!contactPairs.Contains((hitOwn, hitOther))) collisions.Add((hitOwn, hitOther, rel));
                     }
                 }
@@ -271,11 +208,8 @@ namespace UnityEngine
             foreach (var (self, other, rel) in collisions)
             {
                 contactPairs.Add((self, other));
-                var point = (Vector2)self.transform.position;
-                Send(self.gameObject, "OnCollisionEnter2D", new Collision2D { collider = other, otherCollider = self, relativeVelocity = rel,
-                    contacts = new[] { new ContactPoint2D { point = point, collider = self, otherCollider = other } } });
-                Send(other.gameObject, "OnCollisionEnter2D", new Collision2D { collider = self, otherCollider = other, relativeVelocity = -rel,
-                    contacts = new[] { new ContactPoint2D { point = point, collider = other, otherCollider = self } } });
+                Send(self.gameObject, "OnCollisionEnter2D", new Collision2D { collider = other, otherCollider = self, relativeVelocity = rel });
+                Send(other.gameObject, "OnCollisionEnter2D", new Collision2D { collider = self, otherCollider = other, relativeVelocity = -rel });
             }
 
             // Triggers: a pair where one is a trigger and one side has a body.
@@ -315,18 +249,16 @@ namespace UnityEngine
         static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
 
         /// <summary>Where the segment from o along d (unit) first enters the box, or -1.</summary>
-        static float RayBox(Vector2 o, Vector2 d, Bounds b, out Vector2 normal)
+        static float RayBox(Vector2 o, Vector2 d, Bounds b)
         {
             float tmin = 0, tmax = float.MaxValue;
-            normal = Vector2.zero;
             for (int i = 0; i < 2; i++)
             {
                 float oi = i == 0 ? o.x : o.y, di = i == 0 ? d.x : d.y, mn = i == 0 ? b.min.x : b.min.y, mx = i == 0 ? b.max.x : b.max.y;
                 if (Math.Abs(di) < 1e-9f) { if (oi < mn || oi > mx) return -1; continue; }
                 float t1 = (mn - oi) / di, t2 = (mx - oi) / di;
-                float sign = -1;
-                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; sign = 1; }
-                if (t1 > tmin) { tmin = t1; normal = i == 0 ? new Vector2(sign, 0) : new Vector2(0, sign); }
+                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
+                tmin = Math.Max(tmin, t1);
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return -1;
             }
@@ -351,13 +283,10 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 if (!InMask(c, layerMask)) continue;
-                Vector2 n = Vector2.zero;
-                float t = c.IsCircle ? RayCircle(origin, d, c.Center(c.transform.position), c.WorldRadius) : RayBox(origin, d, c.bounds, out n);
+                float t = c.IsCircle ? RayCircle(origin, d, c.Center(c.transform.position), c.WorldRadius) : RayBox(origin, d, c.bounds);
                 if (t < 0 || t > distance || t >= bestT) continue;
                 bestT = t;
-                var p = origin + d * t;
-                if (c.IsCircle) n = (p - (Vector2)c.Center(c.transform.position)).normalized;
-                best = new RaycastHit2D { collider = c, point = p, normal = n, centroid = p, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance };
+                best = new RaycastHit2D { collider = c, point = origin + d * t };
             }
             return best;
         }
@@ -372,13 +301,13 @@ namespace UnityEngine
                 if (!InMask(c, layerMask)) continue;
                 var b = c.bounds;
                 b.extents += new Vector3(size.x / 2, size.y / 2, 0);
-                float t = RayBox(origin, d, b, out var n);
+                float t = RayBox(origin, d, b);
                 if (t < 0 || t > distance || t >= bestT) continue;
                 bestT = t;
                 var centroid = origin + d * t;
                 var cb = c.bounds;
                 var p = new Vector2(Mathf.Clamp(centroid.x, cb.min.x, cb.max.x), Mathf.Clamp(centroid.y, cb.min.y, cb.max.y));
-                best = new RaycastHit2D { collider = c, point = p, normal = n, centroid = centroid, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance };
+                best = new RaycastHit2D { collider = c, point = p };
             }
             return best;
         }
@@ -397,15 +326,10 @@ namespace UnityEngine
                 var p = ray.GetPoint(t);
                 if (!c.OverlapPoint(p)) continue;
                 bestT = t;
-                best = new RaycastHit2D { collider = c, point = p, centroid = p, distance = t };
+                best = new RaycastHit2D { collider = c, point = p };
             }
             return best;
         }
 
-        public static Collider2D OverlapPoint(Vector2 p, int layerMask = DefaultRaycastLayers) =>
-            Colliders().FirstOrDefault(c => InMask(c, layerMask) && c.OverlapPoint(p));
-        public static Collider2D[] OverlapPointAll(Vector2 p, int layerMask = DefaultRaycastLayers) =>
-            Colliders().Where(c => InMask(c, layerMask) && c.OverlapPoint(p)).ToArray();
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
     }
 }

@@ -6,16 +6,11 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         internal string m_name;
-        internal int m_index;
         public string name => m_name;
-        public int buildIndex => m_index;
         public bool isLoaded => m_name != null;
-        public bool IsValid() => m_name != null;
         /// <summary>The root objects, active or not, those kept by DontDestroyOnLoad included.</summary>
         public GameObject[] GetRootGameObjects() => Engine.Roots().Select(t => t.gameObject).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.m_name == b.m_name;
@@ -32,13 +27,10 @@ namespace UnityEngine.SceneManagement
         static readonly List<(AsyncOperation op, string name)> loading = new List<(AsyncOperation, string)>();
 
         public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>The player registers each scene's builder under the scene's name.</summary>
         public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => scenes.Count;
         public static Scene GetActiveScene() => active;
 
         static int IndexOf(string name) => scenes.FindIndex(s => s.name == name);
@@ -50,15 +42,13 @@ namespace UnityEngine.SceneManagement
             return false;
         }
 
-        public static void LoadScene(int index) => LoadScene(scenes[index].name);
-        public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string name)
         {
             if (!Check(name)) return;
             if (Engine.inFrame) pending = name; else Load(name);
         }
 
-        public static AsyncOperation LoadSceneAsync(int index) => LoadSceneAsync(scenes[index].name);
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string name)
         {
             if (!Check(name)) return null;
             var op = new AsyncOperation();
@@ -87,11 +77,9 @@ namespace UnityEngine.SceneManagement
         {
             var old = active;
             Engine.UnloadScene();
-            active = new Scene { m_name = name, m_index = IndexOf(name) };
-            Time.levelLoadTime = Time.time;
+            active = new Scene { m_name = name };
             Engine.Build(scenes[IndexOf(name)].build);
             activeSceneChanged?.Invoke(old, active);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
     }
 }

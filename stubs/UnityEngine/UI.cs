@@ -16,19 +16,13 @@ namespace UnityEngine
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool overrideSorting, pixelPerfect;
-        public float scaleFactor = 1f, planeDistance = 100f;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true, blocksRaycasts = true;
     }
-
-    public class CanvasRenderer : Component { }
 }
 
 namespace UnityEngine.EventSystems
@@ -39,11 +33,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -52,43 +41,21 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-        public EventSystem currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
-        public bool used { get; private set; }
-        public void Use() => used = true;
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public int pointerId { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
-        public InputButton button { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public int index, depth, sortingOrder;
-        public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
@@ -111,46 +78,34 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
     }
 
-    public class BaseInputModule : UIBehaviour { }
-    public class StandaloneInputModule : BaseInputModule { }
-    public class BaseRaycaster : UIBehaviour { }
-
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
-        public static EventSystem current { get => systems.Count > 0 ? systems[0] : null; set { if (value != null) { systems.Remove(value); systems.Insert(0, value); } } }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject;
-        public int pixelDragThreshold = 10;
-        public bool sendNavigationEvents = true;
+        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
         void OnEnable() { if (!systems.Contains(this)) systems.Add(this); }
         void OnDisable() => systems.Remove(this);
 
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public void SetSelectedGameObject(GameObject selected, BaseEventData data) => currentSelectedGameObject = selected;
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId) => pointerTarget != null || Hits(Input.mousePosition).Count > 0;
+        public bool IsPointerOverGameObject() => pointerTarget != null || Hits(Input.mousePosition).Count > 0;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            raycastResults.AddRange(Hits(eventData.position));
-            if (pointerTarget != null && raycastResults.Count == 0) raycastResults.Add(new RaycastResult { gameObject = pointerTarget, screenPosition = eventData.position });
+            raycastResults.AddRange(Hits(eventData.position).Select(g => new RaycastResult { gameObject = g }));
+            if (pointerTarget != null && raycastResults.Count == 0) raycastResults.Add(new RaycastResult { gameObject = pointerTarget });
         }
 
         /// <summary>Set by the player: the UI object a tap of its `click` or `press` command lands on.</summary>
         public static GameObject pointerTarget;
         static GameObject hovered, pressed, clickable;
-        static Vector2 lastPosition;
 
         /// <summary>The UI graphics under a screen point, topmost first.</summary>
-        internal static List<RaycastResult> Hits(Vector2 p)
+        static List<GameObject> Hits(Vector2 p)
         {
             var order = new Dictionary<GameObject, int>();
             int n = 0;
             foreach (var root in Engine.Roots()) foreach (var g in Engine.Subtree(root.gameObject)) order[g] = n++;
-            var hits = new List<(RaycastResult r, int canvasOrder, int index)>();
+            var hits = new List<(GameObject g, int canvasOrder, int index)>();
             foreach (var g in order.Keys)
             {
                 if (!g.activeInHierarchy || !(g.transform is RectTransform rt)) continue;
@@ -160,9 +115,9 @@ namespace UnityEngine.EventSystems
                 if (canvas == null || !canvas.enabled) continue;
                 if (g.GetComponentsInParent<CanvasGroup>().Any(cg => !cg.blocksRaycasts)) continue;
                 if (!rt.ScreenRect().Contains(p)) continue;
-                hits.Add((new RaycastResult { gameObject = g, screenPosition = p, sortingOrder = canvas.sortingOrder }, canvas.sortingOrder, order[g]));
+                hits.Add((g, canvas.sortingOrder, order[g]));
             }
-            return hits.OrderByDescending(h => h.canvasOrder).ThenByDescending(h => h.index).Select(h => h.r).ToList();
+            return hits.OrderByDescending(h => h.canvasOrder).ThenByDescending(h => h.index).Select(h => h.g).ToList();
         }
 
         static List<GameObject> Chain(GameObject g)
@@ -172,9 +127,9 @@ namespace UnityEngine.EventSystems
             return list;
         }
 
-        static T Handler<T>(GameObject g) where T : class => g.GetComponents<Component>().FirstOrDefault(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)) as T;
-        static IEnumerable<T> Handlers<T>(GameObject g) where T : class => g.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
-        static GameObject FirstWith<T>(GameObject g) where T : class => Chain(g).FirstOrDefault(x => Handler<T>(x) != null);
+        static IEnumerable<T> Handlers<T>(GameObject g) where T : class =>
+            g.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
+        static GameObject FirstWith<T>(GameObject g) where T : class => Chain(g).FirstOrDefault(x => Handlers<T>(x).Any());
 
         /// <summary>Each frame, before Update: pointer enter and exit, down, up and click to the UI under the pointer.</summary>
         internal static void ProcessPointer()
@@ -182,11 +137,8 @@ namespace UnityEngine.EventSystems
             var es = current;
             if (es == null || !es.isActiveAndEnabled) return;
             Vector2 pos = Input.mousePosition;
-            var data = new PointerEventData(es) { position = pos, delta = pos - lastPosition };
-            lastPosition = pos;
-            GameObject hit = pointerTarget;
-            if (hit == null) { var hits = Hits(pos); hit = hits.Count > 0 ? hits[0].gameObject : null; }
-            if (hit != null) data.pointerCurrentRaycast = new RaycastResult { gameObject = hit, screenPosition = pos };
+            var data = new PointerEventData(es) { position = pos };
+            GameObject hit = pointerTarget ?? Hits(pos).FirstOrDefault();
 
             if (hit != hovered)
             {
@@ -195,24 +147,17 @@ namespace UnityEngine.EventSystems
                 foreach (var g in newChain.Where(g => !oldChain.Contains(g))) foreach (var h in Handlers<IPointerEnterHandler>(g)) h.OnPointerEnter(data);
                 hovered = hit;
             }
-            data.pointerEnter = hovered;
             if (Input.GetMouseButtonDown(0) && hit != null)
             {
                 pressed = FirstWith<IPointerDownHandler>(hit);
                 clickable = FirstWith<IPointerClickHandler>(hit);
-                data.pressPosition = pos;
-                data.pointerPress = pressed ?? clickable;
                 if (pressed != null) foreach (var h in Handlers<IPointerDownHandler>(pressed)) h.OnPointerDown(data);
             }
             if (Input.GetMouseButtonUp(0))
             {
-                data.pointerPress = pressed ?? clickable;
                 if (pressed) foreach (var h in Handlers<IPointerUpHandler>(pressed)) h.OnPointerUp(data);
                 if (clickable && Chain(hit).Contains(clickable))
-                {
-                    data.clickCount = 1;
                     foreach (var h in Handlers<IPointerClickHandler>(clickable)) h.OnPointerClick(data);
-                }
                 pressed = clickable = null;
             }
         }
@@ -227,54 +172,28 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
-        public Canvas canvas => GetComponentInParent<Canvas>();
-        public RectTransform rectTransform => transform as RectTransform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => color = c;
-        public virtual void SetNativeSize() { }
-        public void SetAllDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool preserveAspect, fillClockwise = true;
-        public int fillOrigin;
-        public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
+        public bool preserveAspect;
     }
 
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
-
-    public class Font : Object { }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public Font font;
-        public TextAnchor alignment;
-        public bool supportRichText = true, resizeTextForBestFit;
     }
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public bool interactable = true;
         public Graphic targetGraphic;
-        public Transition transition = Transition.ColorTint;
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
         public bool IsInteractable() => interactable && GetComponentsInParent<CanvasGroup>().All(g => g.interactable);
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -287,19 +206,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-        public bool AnyTogglesOn() => FindObjectsOfType<Toggle>().Any(t => t.group == this && t.isOn);
-        internal void NotifyOn(Toggle on) { foreach (var t in FindObjectsOfType<Toggle>()) if (t.group == this && t != on) t.isOn = false; }
-    }
-
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
-        public ToggleGroup group;
         [SerializeField] bool m_IsOn;
         public bool isOn
         {
@@ -309,7 +220,6 @@ namespace UnityEngine.UI
                 if (m_IsOn == value) return;
                 m_IsOn = value;
                 if (graphic != null) graphic.enabled = value;
-                if (value && group != null) group.NotifyOn(this);
                 onValueChanged.Invoke(value);
             }
         }
@@ -321,93 +231,52 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public Graphic placeholder;
         public Text textComponent;
-        public int characterLimit;
-        public ContentType contentType;
-        public bool isFocused { get; private set; }
         [SerializeField] string m_Text = "";
         public string text
         {
             get => m_Text;
             set
             {
-                value ??= "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-                if (m_Text == value) return;
-                m_Text = value;
-                if (textComponent != null) textComponent.text = value;
-                if (placeholder != null) placeholder.enabled = value.Length == 0;
-                onValueChanged.Invoke(value);
+                m_Text = value ?? "";
+                if (textComponent != null) textComponent.text = m_Text;
             }
         }
-        public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(m_Text); } }
-        public override void Select() { base.Select(); isFocused = true; }
     }
 
     public class Scrollbar : Selectable
     {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        public float size = 0.2f;
-        public int numberOfSteps;
-        [SerializeField] float m_Value;
-        public float value
-        {
-            get => m_Value;
-            set { value = Mathf.Clamp01(value); if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
-        }
+        public float value;
     }
 
-    /// <summary>Plain: the normalized positions move the content across the viewport's extra length.</summary>
+    /// <summary>Plain: the normalized positions move the content across its extra length beyond the view.</summary>
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public RectTransform content, viewport;
-        public bool horizontal = true, vertical = true, inertia = true;
-        public MovementType movementType = MovementType.Elastic;
-        public float decelerationRate = 0.135f, scrollSensitivity = 1f;
+        public RectTransform content;
         public Scrollbar horizontalScrollbar, verticalScrollbar;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public Vector2 velocity;
         Vector2 m_pos = new Vector2(0, 1);
 
-        RectTransform View => viewport != null ? viewport : transform as RectTransform;
-        Vector2 Extra => content == null || View == null ? Vector2.zero
-            : new Vector2(Math.Max(0, content.sizeDelta.x - View.sizeDelta.x), Math.Max(0, content.sizeDelta.y - View.sizeDelta.y));
-
-        public Vector2 normalizedPosition
+        Vector2 Extra
         {
-            get => m_pos;
+            get
+            {
+                var view = transform as RectTransform;
+                return content == null || view == null ? Vector2.zero
+                    : new Vector2(Math.Max(0, content.sizeDelta.x - view.sizeDelta.x), Math.Max(0, content.sizeDelta.y - view.sizeDelta.y));
+            }
+        }
+
+        Vector2 normalizedPosition
+        {
             set
             {
                 m_pos = value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
                 if (content != null) content.anchoredPosition = new Vector2(-Extra.x * value.x, Extra.y * (1 - value.y));
                 if (horizontalScrollbar != null) horizontalScrollbar.value = value.x;
                 if (verticalScrollbar != null) verticalScrollbar.value = value.y;
-                onValueChanged.Invoke(value);
             }
         }
         public float horizontalNormalizedPosition { get => m_pos.x; set => normalizedPosition = new Vector2(value, m_pos.y); }
         public float verticalNormalizedPosition { get => m_pos.y; set => normalizedPosition = new Vector2(m_pos.x, value); }
-        public void StopMovement() => velocity = Vector2.zero;
     }
-
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
-    public class GraphicRaycaster : BaseRaycaster { }
-    public class CanvasScaler : UIBehaviour { }
-    public abstract class LayoutGroup : UIBehaviour { public float spacing; }
-    public class HorizontalLayoutGroup : LayoutGroup { }
-    public class VerticalLayoutGroup : LayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize; }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
 }
