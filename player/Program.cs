@@ -138,12 +138,12 @@ public static class Program
     {
         var names = path.Split('/');
         var candidates = SceneManager.GetActiveScene().isLoaded ? Roots() : new Transform[0];
-        if (names.Length == 1 && !candidates.Any(t => Matches(t, names[0], candidates)))
+        if (names.Length == 1 && !candidates.Any(t => Matches(t, names[0])))
             candidates = candidates.SelectMany(All).ToArray();
         Transform found = null;
         foreach (var name in names)
         {
-            found = candidates.Where(t => Matches(t, name, candidates)).ElementAtOrDefault(Index(name));
+            found = candidates.Where(t => Matches(t, name)).ElementAtOrDefault(Index(name));
             if (found == null) throw new ArgumentException("no object " + path);
             candidates = found.Cast<Transform>().ToArray();
         }
@@ -154,7 +154,7 @@ public static class Program
     static Transform[] All(Transform t) => new[] { t }.Concat(t.Cast<Transform>().SelectMany(All)).ToArray();
     static string BaseName(string name) => name.Contains('[') ? name.Substring(0, name.IndexOf('[')) : name;
     static int Index(string name) => name.Contains('[') ? int.Parse(name.Substring(name.IndexOf('[') + 1).TrimEnd(']')) : 0;
-    static bool Matches(Transform t, string name, Transform[] among) => t.name == BaseName(name);
+    static bool Matches(Transform t, string name) => t.name == BaseName(name);
 
     static string Describe(string path, GameObject go)
     {

@@ -38,11 +38,6 @@ public class NameEntryDialog : MonoBehaviour
 
     void onOk()
     {
-        // A blank name is refused and the dialog stays open.
-        if (inputText.text.Trim().Length == 0)
-        {
-            return;
-        }
         nameChanged = inputText.text != shownName;
         accepted = true;
         closed = true;

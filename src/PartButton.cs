@@ -14,7 +14,7 @@ public class PartButton : MonoBehaviour
         set
         {
             part = value;
-            Image image = transform.Find("Image") != null ? transform.Find("Image").GetComponent<Image>() : GetComponent<Image>();
+            Image image = transform.Find("Image").GetComponent<Image>();
             image.sprite = part.thumbnail;
             image.preserveAspect = true;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// A button that reports whether it is held down, for actions that repeat while held.
@@ -16,9 +15,7 @@ public class PressButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // A switched-off button never counts as held.
-        Button b = GetComponent<Button>();
-        isPressed = b == null || b.interactable;
+        isPressed = true;
     }
 
     public void OnPointerUp(PointerEventData eventData)

@@ -48,7 +48,5 @@ namespace UnityEngine
             if (o != null && !type.IsValueType) Serialization.InitFields(o);
             return o;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false));
     }
 }

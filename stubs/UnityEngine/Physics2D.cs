@@ -111,7 +111,6 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static bool queriesHitTriggers = true;
         static HashSet<(Collider2D, Collider2D)> triggerPairs = new HashSet<(Collider2D, Collider2D)>();
         static HashSet<(Collider2D, Collider2D)> contactPairs = new HashSet<(Collider2D, Collider2D)>();
 
@@ -246,7 +245,7 @@ namespace UnityEngine
             if (body != null && body.gameObject != go) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
+        static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
         /// <summary>Where the segment from o along d (unit) first enters the box, or -1.</summary>
         static float RayBox(Vector2 o, Vector2 d, Bounds b)

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float deltaTime => inFixedStep ? fixedDeltaTime : m_deltaTime;
         internal static float fixedAccumulator;
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             frameCount++;
-            unscaledDeltaTime = frameStep;
             unscaledTime += frameStep;
             m_deltaTime = frameStep * timeScale;
             time += m_deltaTime;
