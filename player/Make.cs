@@ -68,6 +68,13 @@ public static class Make
         return rt;
     }
 
+    /// <summary>Lays out the items code puts under a UI object one after another, as a layout group in a scene does.</summary>
+    public static void Row(Transform t, bool column = false)
+    {
+        var group = column ? (HorizontalOrVerticalLayoutGroup)t.gameObject.AddComponent<VerticalLayoutGroup>() : t.gameObject.AddComponent<HorizontalLayoutGroup>();
+        group.spacing = 10;
+    }
+
     public static Image Image(Transform parent, string name, float x, float y, float w, float h)
     {
         var image = UI(parent, name, x, y, w, h).gameObject.AddComponent<Image>();

@@ -27,7 +27,7 @@ public class AvatarTests
     {
         var p = new PlayerRun();
         p.Run("AvatarsAndLevelsList", All(New, Build, new[] {
-            "print Canvas/Left", "click Canvas/Categories/Eyes", "print Canvas/Left",
+            "print " + Strip + "[0]", "print " + Strip + "[1]", "print Canvas/Left", "click Canvas/Categories/Eyes", "print Canvas/Left",
             "print AvatarPosition/ShapeTall(Clone)", "print AvatarPosition/EyesSleepy(Clone)", "print AvatarPosition/GlassesRound(Clone)",
             "print AvatarPosition/HatCrown(Clone)", "click Canvas/Categories/Hats", "click " + Strip + "[0]", "print AvatarPosition/HatCrown(Clone)",
             "click Canvas/DeletePart", "wait 0.1", "print AvatarPosition/HatCap(Clone)", "click Canvas/Reset", "wait 0.1", "print AvatarPosition/ShapeTall(Clone)" }));
@@ -41,6 +41,8 @@ public class AvatarTests
         Assert.Contains("no object AvatarPosition/HatCrown(Clone)", p.output);
         Assert.Contains("no object AvatarPosition/HatCap(Clone)", p.output);
         Assert.Contains("no object AvatarPosition/ShapeTall(Clone)", p.output);
+        Assert.Contains(Strip + "[0]: active=True pos=(60, 0)", p.output);
+        Assert.Contains(Strip + "[1]: active=True pos=(190, 0)", p.output);
     }
 
     [Fact]
@@ -84,22 +86,27 @@ public class AvatarTests
     public void TheListShowsSavedAvatarsDeletesOnYesScrollsAndGoesBack()
     {
         var p = new PlayerRun();
-        p.Run("AvatarsAndLevelsList", All(New, Build, Save("Stinky")));
-        var file = Directory.GetFiles(Path.Combine(p.dataPath, "avatars")).Single();
-        var image = Path.Combine(p.dataPath, "avatars", "images", Path.GetFileName(file) + ".png");
-        File.Delete(image);
-        p.Run("AvatarsAndLevelsList", "wait 0.2", "print " + Row + "AvatarThumbnail(Clone)/Image", "press Canvas/AvatarList/Next", "wait 0.2",
-            "release", "print Canvas/AvatarList/Scroll/Content", "press Canvas/AvatarList/Prev", "wait 0.2", "release", "print Canvas/AvatarList/Scroll/Content",
-            "click " + Row + "AvatarThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/No", "wait 0.1", "print " + Row + "AvatarThumbnail(Clone)");
+        p.Run("AvatarsAndLevelsList", All(New, Build, Save("Stinky"), New, Build, Save("Windy")));
+        var files = Directory.GetFiles(Path.Combine(p.dataPath, "avatars"));
+        foreach (var f in files) File.Delete(Path.Combine(p.dataPath, "avatars", "images", Path.GetFileName(f) + ".png"));
+        p.Run("AvatarsAndLevelsList", "wait 0.2", "print " + Row + "AvatarThumbnail(Clone)/Image", "print " + Row + "AvatarThumbnail(Clone)",
+            "print " + Row + "AvatarThumbnail(Clone)[1]", "print " + Row + "New", "print Canvas/AvatarList/Scroll/Content", "press Canvas/AvatarList/Prev", "wait 0.2",
+            "release", "print Canvas/AvatarList/Scroll/Content", "press Canvas/AvatarList/Next", "wait 0.2", "release", "print Canvas/AvatarList/Scroll/Content",
+            "click " + Row + "AvatarThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/No", "wait 0.1", "print " + Row + "AvatarThumbnail(Clone)[1]");
         Assert.Contains("image=259x329", p.Line(Row + "AvatarThumbnail(Clone)/Image"));
-        Assert.Contains("Canvas/AvatarList/Scroll/Content: active=True pos=(-1000, 0)", p.output);
-        Assert.Contains("Canvas/AvatarList/Scroll/Content: active=True pos=(-566.67, 0)", p.output);
-        Assert.Contains(Row + "AvatarThumbnail(Clone): active=True", p.output);
-        Assert.True(File.Exists(file));
+        // Side by side in a row, New last; the row is as long as they are, shown from its end.
+        Assert.Contains(Row + "AvatarThumbnail(Clone): active=True pos=(80, 0)", p.output);
+        Assert.Contains(Row + "AvatarThumbnail(Clone)[1]: active=True pos=(250, 0)", p.output);
+        Assert.Contains(Row + "New: active=True pos=(420, 0)", p.output);
+        Assert.Contains("Canvas/AvatarList/Scroll/Content: active=True pos=(-300, 0)", p.output);
+        Assert.Contains("Canvas/AvatarList/Scroll/Content: active=True pos=(-256.67, 0)", p.output);
+        Assert.Contains("Canvas/AvatarList/Scroll/Content: active=True pos=(-300, 0)", p.output.Substring(p.output.IndexOf("(-256.67")));
+        Assert.Contains(Row + "AvatarThumbnail(Clone)[1]: active=True", p.output);
+        Assert.All(files, f => Assert.True(File.Exists(f)));
         p.Run("AvatarsAndLevelsList", "wait 0.2", "click " + Row + "AvatarThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/Yes", "wait 0.1",
-            "print " + Row + "AvatarThumbnail(Clone)", "click Canvas/Back", "wait 0.2");
-        Assert.Contains("no object " + Row + "AvatarThumbnail(Clone)", p.output);
-        Assert.False(File.Exists(file));
+            "print " + Row + "AvatarThumbnail(Clone)[1]", "click Canvas/Back", "wait 0.2");
+        Assert.Contains("no object " + Row + "AvatarThumbnail(Clone)[1]", p.output);
+        Assert.Single(files, File.Exists);
         Assert.EndsWith("scene PlayOrDesign\n", p.output);
         p.Run("AvatarsAndLevelsList", "wait 0.1", "key Escape");
         Assert.EndsWith("scene PlayOrDesign\n", p.output);

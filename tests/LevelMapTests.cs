@@ -41,13 +41,16 @@ public class LevelMapTests
     {
         var p = new PlayerRun();
         p.Run("LevelMap", "wait 0.1", "click Map/Level5", "wait 1.5", "print Canvas/LoadingView", "click Map/Level1", "wait 0.5", "print Map/Icon",
-            "wait 0.7", "print Canvas/LoadingView/Toilets/Toilet[1]", "print Canvas/LoadingView/Turds/Turd(Clone)[2]", "print Canvas/MenuButton",
+            "wait 0.7", "print Canvas/LoadingView/Toilets/Toilet[1]", "print Canvas/LoadingView/Turds/Turd(Clone)[0]", "print Canvas/LoadingView/Turds/Turd(Clone)[1]",
+            "print Canvas/LoadingView/Turds/Turd(Clone)[2]", "print Canvas/MenuButton",
             "print Canvas/LoadingView/LoadingBar", "wait 4");
         Assert.Contains("Canvas/LoadingView: active=False", p.output);
         Assert.Matches("Map/Icon: active=True pos=\\(-10, -1\\.[0-4]", p.output);
         Assert.Contains("Loading theme 1, level 1", p.output);
         Assert.Contains("Canvas/LoadingView/Toilets/Toilet[1]: active=False", p.output);
-        Assert.Contains("Canvas/LoadingView/Turds/Turd(Clone)[2]: active=True", p.output);
+        Assert.Contains("Canvas/LoadingView/Turds/Turd(Clone)[0]: active=True pos=(-260, 0)", p.output);
+        Assert.Contains("Canvas/LoadingView/Turds/Turd(Clone)[1]: active=True pos=(-170, 0)", p.output);
+        Assert.Contains("Canvas/LoadingView/Turds/Turd(Clone)[2]: active=True pos=(-80, 0)", p.output);
         Assert.Contains("Canvas/MenuButton: active=False", p.output);
         Assert.Matches("LoadingBar: active=True pos=\\(0, -200\\) fill=0\\.", p.output);
         Assert.EndsWith("scene level1_1\nFabric analytics level start = 1\n", p.output);

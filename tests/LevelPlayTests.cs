@@ -23,25 +23,30 @@ public class LevelPlayTests
     public void TheListShowsLevelsOpensThePopupAndDeletesOnYes()
     {
         var p = new PlayerRun();
-        var file = LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd });
-        var image = Path.Combine(p.dataPath, "levels", "images", "L1.png");
-        Directory.CreateDirectory(Path.GetDirectoryName(image));
-        File.WriteAllBytes(image, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources/OldTurdData/images/normal.png")));
+        var files = new[] { "L1", "L2" }.Select(name => LevelFiles.Write(p.dataPath, name, new[] { 45f }, new[] { LevelFiles.Turd })).ToArray();
+        var images = files.Select(f => Path.Combine(p.dataPath, "levels", "images", Path.GetFileName(f) + ".png")).ToArray();
+        Directory.CreateDirectory(Path.GetDirectoryName(images[0]));
+        foreach (var image in images) File.WriteAllBytes(image, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources/OldTurdData/images/normal.png")));
         p.Run("AvatarsAndLevelsList", All(Open, new[] { "print Canvas/LevelPopup/Name", "print Canvas/LevelPopup/Thumbnail", "print " + Row + "LevelThumbnail(Clone)/name",
-            "print " + Row + "LevelThumbnail(Clone)/Image", "click Canvas/LevelPopup/Close", "print Canvas/LevelPopup", "press Canvas/Levels/Next", "wait 0.2",
+            "print " + Row + "LevelThumbnail(Clone)/Image", "print " + Row + "LevelThumbnail(Clone)", "print " + Row + "LevelThumbnail(Clone)[1]", "print " + Row + "New",
+            "click Canvas/LevelPopup/Close", "print Canvas/LevelPopup", "press Canvas/Levels/Prev", "wait 0.2",
             "release", "print Canvas/Levels/Scroll/Content", "click " + Row + "LevelThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/No", "wait 0.1",
-            "print " + Row + "LevelThumbnail(Clone)", "click " + Row + "LevelThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/Yes", "wait 0.1",
-            "print " + Row + "LevelThumbnail(Clone)", "click " + Row + "New", "wait 0.5", "print Canvas/Toast/Text" }));
-        Assert.Contains("Canvas/LevelPopup/Name: active=True pos=(200, 100) text=\"L1 level\"", p.output);
+            "print " + Row + "LevelThumbnail(Clone)[1]", "click " + Row + "LevelThumbnail(Clone)/Delete", "click DeleteConfirm(Clone)/Yes", "wait 0.1",
+            "print " + Row + "LevelThumbnail(Clone)[1]", "click " + Row + "New", "wait 0.5", "print Canvas/Toast/Text" }));
+        var name = p.Line(Row + "LevelThumbnail(Clone)/name");
+        Assert.Contains(name.Substring(name.IndexOf("text=")), p.Line("Canvas/LevelPopup/Name"));
         Assert.Contains("image=64x64", p.Line("Canvas/LevelPopup/Thumbnail"));
-        Assert.Contains("text=\"L1 level\"", p.Line(Row + "LevelThumbnail(Clone)/name"));
         Assert.Contains("image=64x64", p.Line(Row + "LevelThumbnail(Clone)/Image"));
+        // Side by side in a row, New last.
+        Assert.Contains(Row + "LevelThumbnail(Clone): active=True pos=(80, 0)", p.output);
+        Assert.Contains(Row + "LevelThumbnail(Clone)[1]: active=True pos=(250, 0)", p.output);
+        Assert.Contains(Row + "New: active=True pos=(420, 0)", p.output);
         Assert.Contains("Canvas/LevelPopup: active=False", p.output);
-        Assert.Contains("Canvas/Levels/Scroll/Content: active=True pos=(-1000, 0)", p.output);
-        Assert.Contains(Row + "LevelThumbnail(Clone): active=True", p.output);
-        Assert.Contains("no object " + Row + "LevelThumbnail(Clone)", p.output);
-        Assert.False(File.Exists(file));
-        Assert.False(File.Exists(image));
+        Assert.Contains("Canvas/Levels/Scroll/Content: active=True pos=(-256.67, 0)", p.output);
+        Assert.Contains(Row + "LevelThumbnail(Clone)[1]: active=True", p.output);
+        Assert.Contains("no object " + Row + "LevelThumbnail(Clone)[1]", p.output);
+        Assert.Single(files, File.Exists);
+        Assert.Single(images, File.Exists);
         Assert.Contains("scene LevelCreator", p.output);
         Assert.Contains("text=\"Start by selecting a background\"", p.output);
     }

@@ -77,7 +77,7 @@ public static partial class Scenes
         creator.grounds = Section(sections, "Grounds", LevelObjectCategory.GROUND, out _);
         creator.obstacles = Section(sections, "Obstacles", LevelObjectCategory.OBSTACLE, out _);
         var turds = Make.Image(sections, "Turds", 0, 0, 300, 600);
-        var turdScroll = Strip(turds.transform, "ScrollView", 0, 0, 280, 560, out var turdContent);
+        var turdScroll = Strip(turds.transform, "ScrollView", 0, 0, 280, 560, out var turdContent, true);
         turdScroll.verticalScrollbar = Make.Image(turdScroll.transform, "Scrollbar", 135, 0, 10, 560).gameObject.AddComponent<Scrollbar>();
         var turdList = turds.gameObject.AddComponent<LevelEditTurdList>();
         turdList.levelCreator = creator;
@@ -101,7 +101,8 @@ public static partial class Scenes
         creator.previewButton = Make.Button(canvas, "Preview", 460, 300, 100, 80);
         creator.sendButton = Make.Button(canvas, "Send", 340, 300, 100, 80);
         creator.exitButton = Make.Button(canvas, "Exit", -580, 300, 100, 100);
-        creator.selectedTurdsContainer = Make.UI(canvas, "SelectedTurds", 300, -300, 700, 120);
+        creator.selectedTurdsContainer = Make.UI(canvas, "SelectedTurds", 120, -300, 1020, 120);
+        Make.Row(creator.selectedTurdsContainer);
         creator.AvatarThumbnailPrefab = selectedTurd;
 
         var dialog = Make.Image(canvas, "NameEntryDialog", 0, 0, Screen.width, Screen.height);
@@ -135,10 +136,10 @@ public static partial class Scenes
         var group = Make.UI(canvas, "Levels", 0, -150, 1200, 300);
         var list = group.gameObject.AddComponent<LevelList>();
         list.behindGroup = group.gameObject.AddComponent<CanvasGroup>();
-        list.scrollView = Strip(group, "Scroll", 0, 0, 1000, 220, out list.levels);
+        list.scrollView = Strip(group, "Scroll", 0, 0, 400, 220, out list.levels);
         list.newLevelButton = Make.Button(list.levels, "New", 0, 0, 160, 200);
-        list.prevButton = Press(group, "Prev", -560, 0);
-        list.nextButton = Press(group, "Next", 560, 0);
+        list.prevButton = Press(group, "Prev", -260, 0);
+        list.nextButton = Press(group, "Next", 260, 0);
         Make.Button(canvas, "Import", 580, 300, 100, 80, list.PlayLevelImport);
         list.levelThumbnailPrefab = levelThumbnail;
         list.deleteConfirmPrefab = deleteConfirm;

@@ -31,12 +31,18 @@ public static partial class Scenes
         return Make.Button(parent, name, x, y, 80, 120).gameObject.AddComponent<PressButton>();
     }
 
-    static ScrollRect Strip(Transform parent, string name, float x, float y, float w, float h, out Transform content)
+    /// <summary>A scroll view whose content lays its items out in a row, or a column, and is as long as they are.</summary>
+    static ScrollRect Strip(Transform parent, string name, float x, float y, float w, float h, out Transform content, bool column = false)
     {
         var view = Make.Image(parent, name, x, y, w, h);
         view.raycastTarget = false;
         var scroll = view.gameObject.AddComponent<ScrollRect>();
-        scroll.content = Make.UI(view.transform, "Content", 0, 0, w * 2, h);
+        scroll.content = Make.UI(view.transform, "Content", column ? 0 : -w / 2, column ? h / 2 : 0, w, h);
+        scroll.content.pivot = column ? new Vector2(0.5f, 1) : new Vector2(0, 0.5f);
+        var fitter = scroll.content.gameObject.AddComponent<ContentSizeFitter>();
+        if (column) fitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        else fitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+        Make.Row(scroll.content, column);
         content = scroll.content;
         return scroll;
     }
@@ -55,10 +61,10 @@ public static partial class Scenes
         Make.Add<AvatarCreatorSharedParams>("AvatarCreatorSharedParams");
         var canvas = Make.Canvas();
         var list = Make.Add<AvatarList>("AvatarList", canvas, 0, 180);
-        list.scrollView = Strip(list.transform, "Scroll", 0, 0, 1000, 220, out list.avatars);
+        list.scrollView = Strip(list.transform, "Scroll", 0, 0, 400, 220, out list.avatars);
         list.newButton = Make.Button(list.avatars, "New", 0, 0, 160, 200);
-        list.prevButton = Press(list.transform, "Prev", -560, 0);
-        list.nextButton = Press(list.transform, "Next", 560, 0);
+        list.prevButton = Press(list.transform, "Prev", -260, 0);
+        list.nextButton = Press(list.transform, "Next", 260, 0);
         list.backButton = Make.Button(canvas, "Back", -580, 300, 100, 100);
         list.avatarThumbnailPrefab = avatarThumbnail;
         list.deleteConfirmPrefab = deleteConfirm;

@@ -24,6 +24,7 @@ public static partial class Scenes
             for (int i = 0; i < 3; i++) Make.Image(toilets, "Toilet", -200 + 200 * i, 0, 100, 100);
             splash.toilets = toilets;
             var turds = Make.UI(view.transform, "Turds", 0, -40, 600, 100);
+            Make.Row(turds);
             var turd = Make.Image(turds, "Turd", 0, 0, 80, 80);
             turd.gameObject.SetActive(false);
             splash.turdImageObject = turd.transform;

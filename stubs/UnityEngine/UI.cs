@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI) and event system (UnityEngine.EventSystems):
-// graphics hold their state; the event system finds the UI under the pointer from each element's
-// screen rectangle and sends pointer enter, exit, down, up and click to the handlers there.
+// graphics hold their state; layout groups place a row's or column's items; the event system finds
+// the UI under the pointer from each element's screen rectangle and sends pointer enter, exit, down,
+// up and click to the handlers there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -249,7 +250,57 @@ namespace UnityEngine.UI
         public float value;
     }
 
-    /// <summary>Plain: the normalized positions move the content across its extra length beyond the view.</summary>
+    /// <summary>Plain: each LateUpdate, as Unity's layout pass after the scripts' updates, the active
+    /// children stand one after another in sibling order from the start edge (left, or top), `spacing`
+    /// apart and centred across; a ContentSizeFitter beside it first sizes the object to hold them.</summary>
+    public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour
+    {
+        public float spacing;
+        protected abstract bool horizontal { get; }
+        float Length(RectTransform c) => horizontal ? c.sizeDelta.x : c.sizeDelta.y;
+
+        void LateUpdate()
+        {
+            var rt = (RectTransform)transform;
+            var items = rt.Cast<Transform>().Where(c => c.gameObject.m_active).OfType<RectTransform>().ToList();
+            var fitter = GetComponent<ContentSizeFitter>();
+            if (fitter != null && (horizontal ? fitter.horizontalFit : fitter.verticalFit) == ContentSizeFitter.FitMode.PreferredSize)
+            {
+                float length = items.Sum(Length) + spacing * Math.Max(0, items.Count - 1);
+                rt.sizeDelta = horizontal ? new Vector2(length, rt.sizeDelta.y) : new Vector2(rt.sizeDelta.x, length);
+            }
+            var r = rt.rect;
+            float at = 0;
+            foreach (var c in items)
+            {
+                var p = c.localPosition;
+                if (horizontal)
+                {
+                    p.x = r.xMin + at + c.pivot.x * c.sizeDelta.x;
+                    p.y = r.center.y + (c.pivot.y - 0.5f) * c.sizeDelta.y;
+                }
+                else
+                {
+                    p.y = r.yMax - at - (1 - c.pivot.y) * c.sizeDelta.y;
+                    p.x = r.center.x + (c.pivot.x - 0.5f) * c.sizeDelta.x;
+                }
+                c.localPosition = p;
+                at += Length(c) + spacing;
+            }
+        }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool horizontal => true; }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool horizontal => false; }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode horizontalFit, verticalFit;
+    }
+
+    /// <summary>Plain: the normalized positions move the content across its extra length beyond the view,
+    /// from its left edge at the view's left edge (0) and its top edge at the view's top edge (1).</summary>
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
@@ -271,7 +322,10 @@ namespace UnityEngine.UI
             set
             {
                 m_pos = value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
-                if (content != null) content.anchoredPosition = new Vector2(-Extra.x * value.x, Extra.y * (1 - value.y));
+                var view = transform as RectTransform;
+                if (content != null && view != null) content.anchoredPosition = new Vector2(
+                    view.rect.xMin + content.pivot.x * content.sizeDelta.x - Extra.x * value.x,
+                    view.rect.yMax - (1 - content.pivot.y) * content.sizeDelta.y + Extra.y * (1 - value.y));
                 if (horizontalScrollbar != null) horizontalScrollbar.value = value.x;
                 if (verticalScrollbar != null) verticalScrollbar.value = value.y;
             }
