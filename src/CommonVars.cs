@@ -147,6 +147,7 @@ public class CommonVars  {
 		SaveData.SetValue<string>(SAVE_VERSION, version);
 		SaveData.SetValue<bool>(SAVE_SOUND_MUTED, soundMuted);
 		SaveData.SetValue<bool>(SAVE_STARTED_PLAYING, startedPlaying);
+		SaveData.SetValue<bool>(SAVE_NEW_LEVEL_UNLOCKED, newLevelUnlocked);
 		SaveData.Save();
 	}
 	

@@ -138,8 +138,8 @@ public class LevelPopup : MonoBehaviour
 	IEnumerator showMessage (string message)
 	{
 		screenTap = false;
-		msg.GetComponentInChildren<Text> ().text = message;
 		msg.SetActive (true);
+		msg.GetComponentInChildren<Text> ().text = message;
 		while (!screenTap) {
 			yield return new WaitForEndOfFrame ();
 		}

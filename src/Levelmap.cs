@@ -201,13 +201,13 @@ public class Levelmap : MonoBehaviour
             lastMapPos = T.position;
             firstMousePos = Input.mousePosition;
             isDragging = true;
+            disableButtonClick = false;
         }
 
         //if mouse up
         if (Input.GetMouseButtonUp(0))
         {
             isDragging = false; //no longer dragging(mouse button is up man)
-            disableButtonClick = false;
         }
         
         Vector3 pos;
@@ -218,7 +218,7 @@ public class Levelmap : MonoBehaviour
             if (Mathf.Abs(xDelta) > 4)
             {
                 // A move of more than 4 pixels counts as a drag and blocks the level click on
-                // release; it clears on the next button up.
+                // release; it clears where the next press begins.
                 disableButtonClick = true;
             }
             pos = firstMapPos + new Vector3(xDelta * scrollSpeed, 0, 0);

@@ -21,7 +21,7 @@ public class LevelMapTests
         Assert.Contains("Map/Icon: active=True pos=(-10, -0.9)", p.output);
         Assert.Contains("Map: active=True pos=(8, 0)", p.output);
         p.Run("LevelMap", "wait 0.1", "print Map/Glow");
-        Assert.Contains("Map/Glow: active=False", p.output);
+        Assert.Contains("Map/Glow: active=True pos=(-6, 1.5)", p.output);
     }
 
     [Fact]
@@ -33,6 +33,8 @@ public class LevelMapTests
         Assert.Contains("Map: active=True pos=(-3, 0)", p.output);
         Assert.Contains("Map: active=True pos=(-16.75, 0)", p.output);
         Assert.Contains("Map: active=True pos=(16.3, 0)", p.output);
+        Assert.DoesNotContain("Loading", p.output);
+        p.Run("LevelMap", "wait 0.1", "press Map/Level1", "move 300 0", "move -300 0", "release", "wait 3");
         Assert.DoesNotContain("Loading", p.output);
     }
 

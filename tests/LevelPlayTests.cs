@@ -56,14 +56,17 @@ public class LevelPlayTests
     {
         var p = new PlayerRun();
         LevelFiles.Write(p.dataPath, "L1", new float[0], new[] { LevelFiles.Turd });
-        p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 1", "print Canvas/LevelPopup/Message/Text", "print Canvas/LevelPopup/Message",
-            "press 100 100", "release", "wait 0.1", "print Canvas/LevelPopup/Message" }));
-        Assert.Contains("text=\"Add atleast one toilet to play this level.\"", p.output);
-        Assert.Contains("Canvas/LevelPopup/Message: active=True", p.output);
-        Assert.Contains("Canvas/LevelPopup/Message: active=False", p.output);
-        LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new string[0]);
-        p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 0.5", "print Canvas/LevelPopup/Message/Text" }));
-        Assert.Contains("text=\"Add atleast one turd to play this level.\"", p.output);
+        var noTurd = LevelFiles.Write(p.dataPath, "L2", new[] { 45f }, new string[0]);
+        string[] Refused(int i) => new[] { "click " + Row + "LevelThumbnail(Clone)[" + i + "]", "wait 0.1", "click Canvas/LevelPopup/Play", "wait 1",
+            "print Canvas/LevelPopup/Message/Text", "print Canvas/LevelPopup/Message", "press 100 100", "release", "wait 0.1", "print Canvas/LevelPopup/Message",
+            "click Canvas/LevelPopup/Close" };
+        p.Run("AvatarsAndLevelsList", All(new[] { "wait 0.3" }, Refused(0), Refused(1)));
+        // Two refusals in a row, each showing its own message until a tap.
+        var texts = p.output.Split('\n').Where(l => l.StartsWith("Canvas/LevelPopup/Message/Text")).Select(l => l.Substring(l.IndexOf("text="))).OrderBy(t => t);
+        Assert.Equal(new[] { "text=\"Add atleast one toilet to play this level.\"", "text=\"Add atleast one turd to play this level.\"" }, texts);
+        Assert.Equal(2, p.output.Split("Canvas/LevelPopup/Message: active=True").Length - 1);
+        Assert.Equal(2, p.output.Split("Canvas/LevelPopup/Message: active=False").Length - 1);
+        File.Delete(noTurd);
         var file = LevelFiles.Write(p.dataPath, "L1", new[] { 45f }, new[] { LevelFiles.Turd, LevelFiles.Speeder });
         p.Run("AvatarsAndLevelsList", All(Open, new[] { "click Canvas/LevelPopup/Play", "wait 0.5" }));
         Assert.EndsWith("scene LevelPreview\n", p.output);

@@ -37,6 +37,8 @@ public class StartAndMenuTests
         Assert.Contains("SoundManager: active=True pos=(0, 0) playing=music", p.output);
         Assert.Contains("Canvas/LoadingOverlay: active=True", p.output);
         Assert.EndsWith("scene PlayOrDesign\n", p.output);
+        p.Run("Menu", "click Canvas/AvatarCreatorButton", "wait 0.1");
+        Assert.EndsWith("scene AvatarsAndLevelsList\n", p.output);
     }
 
     [Fact]

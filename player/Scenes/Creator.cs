@@ -151,9 +151,9 @@ public static partial class Scenes
         popup.playButton = Make.Button(popup.transform, "Play", 200, -150, 160, 80);
         popup.editButton = Make.Button(popup.transform, "Edit", 0, -150, 160, 80);
         popup.closeButton = Make.Button(popup.transform, "Close", 420, 220, 60, 60);
-        // The message panel starts shown, empty: the popup finds its text among active children.
         var msg = Make.Image(popup.transform, "Message", 0, 0, 700, 200);
         Make.Text(msg.transform, "Text", 0, 0, 680, 180);
+        msg.gameObject.SetActive(false);
         popup.msg = msg.gameObject;
         list.levelPopup = popup;
     }

@@ -28,6 +28,7 @@ public static partial class Scenes
         var play = Make.Button(canvas, "PlayButton", 0, -40, 320, 120, menu.OnPlayButton);
         play.gameObject.AddComponent<PlayButton>();
         menu.playButton = play.gameObject;
+        Make.Button(canvas, "AvatarCreatorButton", 0, -190, 320, 100, menu.ShowAvatarCreator);
         Make.Button(canvas, "AboutButton", -540, -290, 120, 120, menu.ShowAbout).gameObject.AddComponent<AboutButton>();
         var muteToggle = Make.Toggle(canvas, "MuteButton", 540, -290, 120, 120);
         var mute = muteToggle.gameObject.AddComponent<MuteButton>();
