@@ -34,8 +34,10 @@ public class LevelMapTests
         Assert.Contains("Map: active=True pos=(-16.75, 0)", p.output);
         Assert.Contains("Map: active=True pos=(16.3, 0)", p.output);
         Assert.DoesNotContain("Loading", p.output);
-        p.Run("LevelMap", "wait 0.1", "press Map/Level1", "move 300 0", "move -300 0", "release", "wait 3");
-        Assert.DoesNotContain("Loading", p.output);
+        // A drag that ends over an open level opens nothing; the next tap does.
+        p.Run("LevelMap", "wait 0.1", "press Map/Level1", "move 300 0", "move -300 0", "wait 0.2", "release", "wait 2", "print Map",
+            "press Map/Level1", "release", "wait 2");
+        Assert.EndsWith("scene LevelMap\nMap: active=True pos=(0, 0)\nLoading theme 1, level 1\n", p.output);
     }
 
     [Fact]
