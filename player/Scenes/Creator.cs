@@ -11,13 +11,12 @@ public static partial class Scenes
     static GameObject Section(Transform parent, string name, LevelObjectCategory category, out GameObject scrollView)
     {
         var panel = Make.Image(parent, name, 0, 0, 300, 600).gameObject;
-        var scroll = Strip(panel.transform, "ScrollView", 0, 0, 280, 560, out var content);
+        var scroll = Strip(panel.transform, "ScrollView", 0, 0, 280, 560, out var content, true);
         scroll.verticalScrollbar = Make.Image(scroll.transform, "Scrollbar", 135, 0, 10, 560).gameObject.AddComponent<Scrollbar>();
         scrollView = scroll.gameObject;
-        int i = 0;
         foreach (var lo in LevelObjects.all.Where(o => o.category == category))
         {
-            var b = Make.Button(content, lo.name, 0, 200 - 130 * i++, 120, 120);
+            var b = Make.Button(content, lo.name, 0, 0, 120, 120);
             var select = b.gameObject.AddComponent<LevelObjectSelectionButton>();
             select.levelObject = lo;
             select.img = Make.Image(b.transform, "Image", 0, 0, 100, 100);
