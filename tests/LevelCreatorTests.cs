@@ -89,7 +89,8 @@ public class LevelCreatorTests
         const string list = "Canvas/Panel/Sections/Turds/ScrollView/Content/AvatarThumbnail(Clone)";
         var p = Run(NewLevel, Background(), Turd(0), Turd(1), Turd(2), Turd(3), Turd(0), Turd(1), Turd(2),
             Enumerable.Range(0, 4).Select(i => "print " + list + "[" + i + "]/name"),
-            new[] { "print Canvas/Toast/Text", "print " + list + "[1]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[1]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[5]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[6]",
+            new[] { "print Canvas/Toast/Text", "print " + list + "[1]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[1]",
+                "print Canvas/SelectedTurds/SelectedTurd(Clone)[5]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[6]",
                 "click Canvas/SelectedTurds/SelectedTurd(Clone)[0]/Close", "wait 0.1", "click DeleteConfirm(Clone)/Yes", "wait 0.1",
                 "print Canvas/SelectedTurds/SelectedTurd(Clone)[4]", "print Canvas/SelectedTurds/SelectedTurd(Clone)[5]" });
         var names = p.output.Split('\n').Where(l => l.StartsWith(list) && l.Contains("/name: ")).Select(l => l.Substring(l.IndexOf("text="))).OrderBy(n => n);

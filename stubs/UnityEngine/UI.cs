@@ -262,7 +262,7 @@ namespace UnityEngine.UI
         void LateUpdate()
         {
             var rt = (RectTransform)transform;
-            var items = rt.Cast<Transform>().Where(c => c.gameObject.m_active).OfType<RectTransform>().ToList();
+            var items = rt.OfType<RectTransform>().Where(c => c.gameObject.m_active).ToList();
             var fitter = GetComponent<ContentSizeFitter>();
             if (fitter != null && (horizontal ? fitter.horizontalFit : fitter.verticalFit) == ContentSizeFitter.FitMode.PreferredSize)
             {
@@ -295,7 +295,7 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize }
         public FitMode horizontalFit, verticalFit;
     }
 
