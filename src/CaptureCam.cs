@@ -37,6 +37,8 @@ public class CaptureCam : MonoBehaviour {
 
 
         byte[] bytes = cropped.EncodeToPNG();
+        Destroy(screenShot);
+        Destroy(cropped);
 
         return bytes;
     }
@@ -134,8 +136,8 @@ public class CaptureCam : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns the first column holding a non-background pixel, or the last column searched if none
-    /// is found.
+    /// Returns the first column holding a non-background pixel, or the image's own edge if none is
+    /// found.
     /// </summary>
     int getLeftEdge(Texture2D src)
     {
@@ -149,7 +151,7 @@ public class CaptureCam : MonoBehaviour {
                 }
             }
         }
-        return result;
+        return 0;
     }
     int getRightEdge(Texture2D src)
     {
@@ -163,7 +165,7 @@ public class CaptureCam : MonoBehaviour {
                 }
             }
         }
-        return result;
+        return src.width - 1;
     }
 
     int getTopEdge(Texture2D src)
@@ -178,7 +180,7 @@ public class CaptureCam : MonoBehaviour {
                 }
             }
         }
-        return result;
+        return 0;
     }
     int getBottomEdge(Texture2D src)
     {
@@ -192,6 +194,6 @@ public class CaptureCam : MonoBehaviour {
                 }
             }
         }
-        return result;
+        return src.height - 1;
     }
 }

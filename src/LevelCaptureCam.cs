@@ -29,6 +29,7 @@ public class LevelCaptureCam : MonoBehaviour {
 
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
 
         return bytes;
     }

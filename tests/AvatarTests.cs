@@ -30,7 +30,8 @@ public class AvatarTests
             "print " + Strip + "[0]", "print " + Strip + "[1]", "print Canvas/Left", "click Canvas/Categories/Eyes", "print Canvas/Left",
             "print AvatarPosition/ShapeTall(Clone)", "print AvatarPosition/EyesSleepy(Clone)", "print AvatarPosition/GlassesRound(Clone)",
             "print AvatarPosition/HatCrown(Clone)", "click Canvas/Categories/Hats", "click " + Strip + "[0]", "print AvatarPosition/HatCrown(Clone)",
-            "click Canvas/DeletePart", "wait 0.1", "print AvatarPosition/HatCap(Clone)", "click Canvas/Reset", "wait 0.1", "print AvatarPosition/ShapeTall(Clone)" }));
+            "click Canvas/DeletePart", "wait 0.1", "print AvatarPosition/HatCap(Clone)", "click Canvas/Reset", "wait 0.1", "print AvatarPosition/ShapeTall(Clone)" },
+            Save("Empty"), new[] { "print " + Row + "AvatarThumbnail(Clone)/Image" }));
         Assert.Contains("Please select shape first\nPlease select eyes\n", p.output);
         Assert.Contains("Canvas/Left: active=True pos=(-520, -280) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000) image=80x120 interactable=True", p.output);
         Assert.Contains("Canvas/Left: active=True pos=(-520, -280) fill=1 color=RGBA(1.000, 1.000, 1.000, 1.000) image=80x120 interactable=False", p.output);
@@ -41,6 +42,8 @@ public class AvatarTests
         Assert.Contains("no object AvatarPosition/HatCrown(Clone)", p.output);
         Assert.Contains("no object AvatarPosition/HatCap(Clone)", p.output);
         Assert.Contains("no object AvatarPosition/ShapeTall(Clone)", p.output);
+        // Saved after Reset, with nothing to crop to, the image is the whole capture.
+        Assert.Contains("image=512x512", p.Line(Row + "AvatarThumbnail(Clone)/Image"));
         Assert.Contains(Strip + "[0]: active=True pos=(60, 0)", p.output);
         Assert.Contains(Strip + "[1]: active=True pos=(190, 0)", p.output);
     }
