@@ -693,8 +693,7 @@ public class LevelCreator : MonoBehaviour
 	private IEnumerator checkKeyboardVisibility()
     {
 		bool visible = false;
-		// This loop never ends, and each name prompt starts another copy for as long as the object
-		// exists.
+		// This loop never ends by itself; askForLevelName stops it when the dialog closes.
 		while(true)
         {
 			if(TouchScreenKeyboard.visible != visible)
@@ -726,6 +725,7 @@ public class LevelCreator : MonoBehaviour
 			t += Time.deltaTime * 5f;
 			yield return new WaitForEndOfFrame();
 		}
+		nameEntryDialog.transform.GetChild(0).localPosition = endPos;
 	}
 
 	private IEnumerator keyboardHidden()
@@ -739,6 +739,7 @@ public class LevelCreator : MonoBehaviour
 			t += Time.deltaTime * 5f;
 			yield return new WaitForEndOfFrame();
 		}
+		nameEntryDialog.transform.GetChild(0).localPosition = endPos;
 	}
 
 	private void cleanUpLevel()
@@ -899,6 +900,7 @@ public class LevelCreator : MonoBehaviour
 		alodc.addedLevelObjects = addedObjects;
 		alodc.levelName = filename;
 		alodc.displayName = oldDisplayName;
+		alodc.canPlayLevel = canPreviewLevel(false) && addedTurds.Count() == 6;
 		alodc.selectedTurds = addedTurds;
 		string data = JsonUtility.ToJson(alodc);
 		// For testing purpose always write to file
@@ -919,12 +921,13 @@ public class LevelCreator : MonoBehaviour
 
 		// Checking whether keyboard is visible
 		// Can use this to shift the position of the dialog ui
-		StartCoroutine(checkKeyboardVisibility());
+		Coroutine keyboardCheck = StartCoroutine(checkKeyboardVisibility());
 
 		while(!nameEntryDialog.closed)
         {
 			yield return new WaitForEndOfFrame();
 		}
+		StopCoroutine(keyboardCheck);
 
 		// A changed name gets a fresh timestamp filename, so the level is saved as a new file
 		// instead of overwriting the old one.

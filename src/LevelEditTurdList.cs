@@ -33,7 +33,9 @@ public class LevelEditTurdList : MonoBehaviour
 		files.AddRange (Directory.GetFiles (avatarDir));
 		// Files from both folders are listed together, so both are read the same way as avatar
 		// collections.
-		files.AddRange (Directory.GetFiles (oldAvatarsDir));
+		if (Directory.Exists (oldAvatarsDir)) {
+			files.AddRange (Directory.GetFiles (oldAvatarsDir));
+		}
 		foreach (var file in files) {	
 			string data = File.ReadAllText (file);
 			AvatarJsonDataCollection collection = JsonUtility.FromJson<AvatarJsonDataCollection> (data);

@@ -410,9 +410,7 @@ public class LevelEditor : MonoBehaviour {
 //On start of mouse stroke.. 
         if (mouseJustDown && !isUIEvent) {
 //Mouse down in bg ... stop editing
-            editingObject = null;
-            // editingObject was just nulled, so StopEditing in the else branch below has no object
-            // to restore.
+            StopEditing ();
             Debug.Log (editingObject);
             //First we find if there is an object there or not 
             Ray ray = levelEditCamera.ScreenPointToRay (Input.mousePosition);

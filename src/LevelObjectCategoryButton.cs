@@ -16,11 +16,11 @@ public class LevelObjectCategoryButton : MonoBehaviour
 
 	public bool Selected {
 		get { return selected; }
-		// Setting Selected also swaps the sprite, so the image must be assigned before the first
-		// set.
+		// Setting Selected also swaps the sprite; the Image is looked up here, as another tab may
+		// set this one before its Start has run.
 		set {
 			selected = value;
-			image.sprite = selected ? highlightedTexture : normalTexture;
+			GetComponent <Image> ().sprite = selected ? highlightedTexture : normalTexture;
 		}
 	}
 

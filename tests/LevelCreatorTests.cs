@@ -81,6 +81,12 @@ public class LevelCreatorTests
         Assert.Contains("no object " + toilet, p.output);
         Assert.Contains("EditorCamera: active=True pos=(40, 2, -10)", p.output);
         Assert.Contains("Canvas/Panel: active=True pos=(-315, 0)", p.output);
+        // A press on another object ends the edit of the first, so a crate dragged under the
+        // balloon is refused and goes back.
+        p = Run(NewLevel, Background(), Choose("Obstacles", "ObstacleButton", "Balloon"), Choose("Grounds", "GroundsButton", "Crate"),
+            new[] { "press " + Objects + "Balloon(Clone)", "release", "wait 0.1", "press " + Objects + "Crate(Clone)", "move 100 0", "release", "wait 0.1",
+                "print " + Objects + "Crate(Clone)" });
+        Assert.Contains(Objects + "Crate(Clone): active=True pos=(0.11, -2)", p.output);
     }
 
     [Fact]
@@ -156,6 +162,9 @@ public class LevelCreatorTests
         var first = json.Substring(json.IndexOf("\"avatarName\":\"") + 14, 12);
         Assert.Equal(6, json.Split("\"avatarName\":\"" + first.Substring(0, first.IndexOf('"'))).Length - 1);
         Assert.Contains("scene LevelPreview", p.output);
+        // A sent level that is ready to play is saved as playable.
+        p = Run(NewLevel, Background(), Toilet(), Turd(1), new[] { "click Canvas/Send", "wait 0.1" }, Name("Windy"));
+        Assert.Contains("\"canPlayLevel\":true", File.ReadAllText(Directory.GetFiles(Path.Combine(p.dataPath, "levels")).Single()));
     }
 
     [Fact]
