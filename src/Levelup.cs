@@ -16,6 +16,7 @@ public class Levelup : MonoBehaviour
     public GameObject[] disableWhileAnimating; //when scoreupdate function is playing, these buttons are disabled
     public GameObject nextLevelButton;
     public string[] messages;
+    private bool resultSaved;
 
     void Start()
     {
@@ -94,6 +95,7 @@ public class Levelup : MonoBehaviour
         // The saved star count is those shown during this run, from 0 to 3.
         CommonVars.UpdateLevelDataScore(CommonVars.levelData.GetThemeAsInt(), CommonVars.levelData.level, CommonVars.levelScore, starCount);
         CommonVars.Save();
+        resultSaved = true;
     }
 
     public void ScoreUpdate(float r)
@@ -122,8 +124,8 @@ public class Levelup : MonoBehaviour
 
     void Update()
     {
-        //escape key
-        if (Input.GetKey(KeyCode.Escape))
+        //escape key, once the result is saved, as the buttons are
+        if (resultSaved && Input.GetKey(KeyCode.Escape))
         {
             SceneManager.LoadScene("Menu");
 

@@ -95,6 +95,12 @@ public class LevelMapTests
         Assert.Contains("scene Menu\n", p.output);
         p.Run("level3_9", "wait 1.5", "click Canvas/CheatAndWinButton", "wait 5.5", "key Escape");
         Assert.Contains("scene Menu\n", p.output);
+        // Escape waits, as the buttons do, until the result is saved.
+        var early = new PlayerRun();
+        early.Run("level1_2", "wait 1.5", "click Canvas/CheatAndWinButton", "wait 2.7", "key Escape", "wait 2.5", "key Escape");
+        Assert.Contains("scene Menu\n", early.output);
+        early.Run("LevelMap", "wait 0.1", "print Map/Level2/Star1");
+        Assert.Contains("Map/Level2/Star1: active=True", early.output);
     }
 
     [Fact]
