@@ -92,7 +92,7 @@ public class LevelGameplayManager : MonoBehaviour
 		yield return new WaitForSeconds (0.1f);
 		bgProperties = FindObjectOfType<BgProperties> ();
 		PlayableTurd[] turds = FindObjectsOfType<PlayableTurd> ();
-		turds.OrderBy (o => o.positionIndex).ToList ();
+		turds = turds.OrderBy (o => o.positionIndex).ToArray ();
 		for (int i = 0; i < turds.Count (); i++) {
 			GameObject g = turds [i].gameObject;
 			projectiles.Add (g);
@@ -109,9 +109,8 @@ public class LevelGameplayManager : MonoBehaviour
 		foreach (var toilet in toilets) {
 			sum += toilet.transform.position;
 		}
-		// Centres the camera on the average toilet position; if there are no toilets this divides
-		// by zero.
-		sum /= toilets.Length;
+		// Centres the camera on the average toilet position; with no toilets it stays at the origin.
+		sum /= Mathf.Max (toilets.Length, 1);
 		sum.z = cameraContainerTransform.position.z;
 		// Keeps the camera from starting below y = 0.
 		sum.y = Mathf.Max (sum.y, 0);

@@ -57,7 +57,7 @@ public class PreviousTrajectoryManager : MonoBehaviour {
         // starts dropping its own.
         if ( GameManager.instance.state == "thrown" ) {
             ReloadProjectiles();
-            StartCoroutine( RemoveOldDots() );
+            StartCoroutine( RemoveOldDots( previouslyAddedDots ) );
             isDrawing = true;
         }
 
@@ -65,17 +65,18 @@ public class PreviousTrajectoryManager : MonoBehaviour {
             // Copied before clearing so the finished shot's dots survive as the "previous" path.
             previouslyAddedDots = new List<Transform>( addedDots );
             addedDots.Clear();
+            isDrawing = false;
         }
     }
 
-    private IEnumerator RemoveOldDots() {
+    private IEnumerator RemoveOldDots( List<Transform> oldDots ) {
         // The half second delay keeps the old path visible briefly after the new throw.
         yield return new WaitForSeconds( 0.5f );
-        foreach ( var t in previouslyAddedDots ) {
+        foreach ( var t in oldDots ) {
             t.gameObject.SetActive( false );
             freeDots.Add( t );
         }
-        previouslyAddedDots.Clear();
+        oldDots.Clear();
     }
 
     private void OnEnable() {

@@ -70,6 +70,9 @@ public class TurdDrag : MonoBehaviour
     }
 
     void OnMouseDown () {
+        // Mouse messages reach a disabled script too, as after the throw.
+        if (!enabled)
+            return;
         isDragging = true;
         slingshotRef.lineFront.enabled = true;
         slingshotRef.lineBack.enabled = true;
@@ -95,6 +98,8 @@ public class TurdDrag : MonoBehaviour
     } 
 
     void OnMouseUp () {
+        if (!enabled)
+            return;
 
         levelGameplayManager.TurdNotDragging();
 

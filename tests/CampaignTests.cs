@@ -39,6 +39,10 @@ public class CampaignTests
         Assert.Contains("line=(-0.40, 0.30, -1.00)->(-2.85, -0.93, -1.10)", p.output);
         Assert.Contains("PoolDump/Dot(Clone)[9]: active=True pos=(18.54, 1.14, -5) sprite=Dot\n", p.output);
         Assert.Contains("Normal(Clone): active=True pos=(-2.85, -0.93, -1) sprite=NormalThrow v=(21.4, 7) particles tag=Projectile", p.output);
+        // A shot into the ground that ends at once keeps its dots until the next throw.
+        var shortShot = new PlayerRun();
+        shortShot.Run("level1_1", Then(FirstTurn, "press Normal(Clone)", "move -150 150", "release", "wait 1", "print PreviousTrajectoryManager/Dot(Clone)[0]"));
+        Assert.Contains("PreviousTrajectoryManager/Dot(Clone)[0]: active=True", shortShot.output);
     }
 
     [Fact]

@@ -100,7 +100,7 @@ public class LevelPlayTests
             "print Canvas/BlackOverlay", "print CameraContainer", "print ProjectileBaseUI/Base", "print Turd(Clone)[0]", "click Turd(Clone)", "wait 1",
             "print " + Flying, "print Turd(Clone)[0]", "press " + Flying, "move -5 5", "release", "print " + Flying,
             "press " + Flying, "move -260 -150", "print LevelContainer/Desert(Clone)/Slingshot/SlingBack", "print PoolDump/Dot(Clone)[9]", "release", "wait 0.5",
-            "print " + Flying, "press 640 650", "release", "print " + Flying, "print CameraContainer");
+            "print " + Flying, "press 640 650", "release", "print " + Flying, "print CameraContainer", "press " + Flying, "release");
         Assert.Contains("CameraContainer: active=True pos=(45, 0, -8.5)", p.output);
         Assert.Contains("Canvas/BlackOverlay: active=True", p.output);
         Assert.Contains("ProjectileBaseUI/Base: active=False", p.output);
@@ -116,6 +116,8 @@ public class LevelPlayTests
         Assert.Equal("v=(21.4, 6) tag=Projectile", speeds[speeds.Length - 2]);
         Assert.Equal("v=(40.6, 11.2) tag=Projectile", speeds[speeds.Length - 1]);
         Assert.DoesNotContain("CameraContainer: active=True pos=(0,", p.output.Substring(p.output.LastIndexOf("CameraContainer")));
+        // A tap on the thrown turd does nothing more.
+        Assert.DoesNotContain("Exception", p.output);
     }
 }
 
