@@ -11,16 +11,19 @@ public class AvatarCreatorSharedParams : MonoBehaviour {
 	[HideInInspector]
 	public string selectedAvatarFilename;
 
+	static AvatarCreatorSharedParams instance;
+
 	// Use this for initialization
 	void Start () {
 		
 		// A second copy arriving with a reloaded scene destroys itself, leaving the original
 		// instance.
-		if (FindObjectOfType<AvatarCreatorSharedParams>() != this) {
+		if (instance != null && instance != this) {
 			Destroy(gameObject);
 			return;
 		}
 
+		instance = this;
 		DontDestroyOnLoad(gameObject);
 
 		SceneManager.activeSceneChanged += onSceneChange;

@@ -28,13 +28,16 @@ public class LevelCreatorSharedParams : MonoBehaviour {
     [HideInInspector]
     public int score;
 
+    static LevelCreatorSharedParams instance;
+
     // Use this for initialization
     void Start () {
-        if (FindObjectOfType<LevelCreatorSharedParams>() != this) {
+        if (instance != null && instance != this) {
             Destroy(gameObject);
             return;
         }
 
+        instance = this;
         DontDestroyOnLoad(gameObject);
 
         SceneManager.activeSceneChanged += onSceneChange;

@@ -91,8 +91,7 @@ public class SoundManager : MonoBehaviour {
 		}
 
 		if (currentMusic.m != null) {
-			// The old track moves to fadeMusic; a track already fading there is overwritten and
-			// its AudioSource is never destroyed.
+			// The old track moves to fadeMusic; a track still fading there is stopped first.
 			StopMusic(crossfadeTime);
 		}
 
@@ -117,6 +116,10 @@ public class SoundManager : MonoBehaviour {
 			return;
 		}
 
+		if (fadeMusic.m != null) {
+			fadeMusic.m.Stop();
+			Destroy(fadeMusic.m);
+		}
 		fadeMusic = currentMusic;
 		currentMusic = new VolumeTweenData();
 		
@@ -129,9 +132,8 @@ public class SoundManager : MonoBehaviour {
 	void Update() {
 		
 		if (currentMusic.m != null) {
-			// With totalTime 0 this gives NaN, or infinity once time is positive; Clamp01 turns
-			// infinity into 1. Example: 0.5s of a 2s fade gives t=0.25.
-			float t = currentMusic.currentTime / currentMusic.totalTime;
+			// A fade of no time is at its end at once. Example: 0.5s of a 2s fade gives t=0.25.
+			float t = currentMusic.totalTime > 0 ? currentMusic.currentTime / currentMusic.totalTime : 1f;
 			t = Mathf.Clamp01(t);
 			currentMusic.m.volume = Mathf.Lerp(currentMusic.startVolume, currentMusic.targetVolume, t);
 
