@@ -430,6 +430,7 @@ public class AvatarCreator : MonoBehaviour
             t += Time.deltaTime * 5;
             yield return new WaitForEndOfFrame();
         }
+        nameEntryBox.transform.GetChild(0).localPosition = endPos;
     }
 
     private IEnumerator keyboardHidden()
@@ -443,6 +444,7 @@ public class AvatarCreator : MonoBehaviour
             t += Time.deltaTime * 5;
             yield return new WaitForEndOfFrame();
         }
+        nameEntryBox.transform.GetChild(0).localPosition = endPos;
     }
 
     /// <summary>

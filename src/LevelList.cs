@@ -168,15 +168,20 @@ public class LevelList : MonoBehaviour
 		// 16 means the marker is missing.
 		var s = data.IndexOf ("##ATLEVELSTART##") + 16;
 		var en = data.IndexOf ("##ATLEVELEND##");
-		if (s < 16 || en < 0) {
+		if (s < 16 || en < s) {
 			Debug.Log ("Cannot parse data");
 			return;
 		}
 		
 		data = data.Substring (s, en - s);
 		Debug.Log(data);
-		// Input that is not valid base64 throws here.
-		var base64bytes = Convert.FromBase64String (data);
+		byte[] base64bytes;
+		try {
+			base64bytes = Convert.FromBase64String (data);
+		} catch (FormatException) {
+			Debug.Log ("Cannot parse data");
+			return;
+		}
 		var converted = Encoding.UTF8.GetString (base64bytes);
 		
 		loadingOverlay.Show ();

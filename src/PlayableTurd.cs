@@ -58,7 +58,7 @@ public class PlayableTurd : MonoBehaviour
         // Draw Bounds
         Gizmos.color = Color.white;
         // Shrink bounds
-        Vector3 offset = GetComponent<TurdDataContainer> ().data.slingshotOffset;
+        Vector3 offset = properties.slingshotOffset;
 
         Gizmos.DrawWireCube(b.center, b.size - offset);
     }

@@ -121,8 +121,11 @@ public class SaveData {
 	public static void Save() {
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream file = File.Create(Application.persistentDataPath + "/save.dat");
-		bf.Serialize(file, data);
-		file.Close();
+		try {
+			bf.Serialize(file, data);
+		} finally {
+			file.Close();
+		}
 	}
 	
 	public static T GetValue<T>(string key, T defaultValue) {

@@ -99,8 +99,8 @@ public class ToiletCollider : MonoBehaviour
 	{
 		GameObject go = PoolManager.instance.Get("ClosetFillFX");
 		go.transform.position = transform.position;
-		// Halves the pooled effect's current scale, so reused objects shrink further each time.
-		go.transform.localScale = go.transform.localScale * 0.5f;
+		// Half size, set anew each time, as the pooled effect is reused.
+		go.transform.localScale = Vector3.one * 0.5f;
 	}
 
 }

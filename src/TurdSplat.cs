@@ -47,7 +47,7 @@ public class TurdSplat : MonoBehaviour
         // gives 1.25. Lerp clamps values outside that range.
         float t = Mathf.Lerp(0.5f, 2f, (v.sqrMagnitude - 500f) / 3100f);
 
-        Vector3 pos = transform.position;
+        Vector3 pos = collider.transform.position;
 
         GameObject splatterObject = (GameObject)Instantiate(levelGameplayManager.splatterPrefab);
         splatterObject.GetComponent<SpriteRenderer>().material.SetColor("_Color", data.splatColor);
@@ -72,10 +72,8 @@ public class TurdSplat : MonoBehaviour
 
         AvatarProperties data = collider.GetComponent<TurdDataContainer>().data;
 
-        // Velocity
-        float magnitude = collision2d.relativeVelocity.magnitude;
-        // Unlike Splat this uses speed rather than its square, so below 500 the size clamps to
-        // 0.5.
+        // Velocity, squared as in Splat
+        float magnitude = collision2d.relativeVelocity.sqrMagnitude;
         float t = Mathf.Lerp(0.5f, 2f, (magnitude - 500f) / 3100f);
 
         GameObject splatterObject = Instantiate(levelGameplayManager.groundSplatterPrefab);
