@@ -124,7 +124,7 @@ public class Levelup : MonoBehaviour
 
     void Update()
     {
-        //escape key, once the result is saved, as the buttons are
+        //escape key, only once the result is saved
         if (resultSaved && Input.GetKey(KeyCode.Escape))
         {
             SceneManager.LoadScene("Menu");
