@@ -31,9 +31,9 @@ public class AutoFadeAndDestroy : MonoBehaviour
         float t = fadeTimer / fadeDuration;
         float newAlpha = Mathf.Lerp(startAlpha, 0f, t);
 
-        Color initialColor = R.color;
-        initialColor.a = newAlpha;
-        R.color = initialColor;
+        Color color = R.color;
+        color.a = newAlpha;
+        R.color = color;
 
         if (t > 1f)
         {

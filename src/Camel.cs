@@ -18,8 +18,8 @@ public class Camel : MonoBehaviour, IProjectileCollidable {
 
     private string state;
 
-    private float downTime = 5.0f;
     private float upTime = 5.0f;
+    private float downTime = 5.0f;
 
     private float timer;
 
@@ -41,12 +41,10 @@ public class Camel : MonoBehaviour, IProjectileCollidable {
         }
 
         timer += Time.deltaTime;
-        // Down lasts upTime and up lasts downTime; both are 5 seconds so the swap has no effect
-        // here.
-        if (state == STATE_DOWN && timer >= upTime) {
+        if (state == STATE_DOWN && timer >= downTime) {
             ChangeState(STATE_UP);
         }
-        if (state == STATE_UP && timer >= downTime) {
+        if (state == STATE_UP && timer >= upTime) {
             ChangeState(STATE_DOWN);
         }
     }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Starts up and stays 5 seconds, then down for 3 seconds; timer names are swapped relative to the
-/// states they time.
+/// Starts up and stays 5 seconds, then down for 3 seconds.
 /// </summary>
 [RequireComponent(typeof(ProjectileCollisionCheck))]
 public class Giraffe : MonoBehaviour, IProjectileCollidable {
@@ -19,8 +18,8 @@ public class Giraffe : MonoBehaviour, IProjectileCollidable {
 
     private string state;
 
-    private float downTime = 5.0f;
-    private float upTime = 3.0f;
+    private float upTime = 5.0f;
+    private float downTime = 3.0f;
 
     private float timer;
 
@@ -42,10 +41,10 @@ public class Giraffe : MonoBehaviour, IProjectileCollidable {
         }
 
         timer += Time.deltaTime;
-        if (state == STATE_DOWN && timer >= upTime) {
+        if (state == STATE_DOWN && timer >= downTime) {
             ChangeState(STATE_UP);
         }
-        if (state == STATE_UP && timer >= downTime) {
+        if (state == STATE_UP && timer >= upTime) {
             ChangeState(STATE_DOWN);
         }
     }

@@ -18,8 +18,8 @@ public class HangingMonkey : MonoBehaviour, IProjectileCollidable {
 
     private string state;
 
-    private float downTime = 10.0f;
-    private float upTime = 7.0f;
+    private float upTime = 10.0f;
+    private float downTime = 7.0f;
 
     private float timer;
 
@@ -41,11 +41,10 @@ public class HangingMonkey : MonoBehaviour, IProjectileCollidable {
         }
 
         timer += Time.deltaTime;
-        // Down uses upTime and up uses downTime, so up lasts 10 and down 7 seconds.
-        if (state == STATE_DOWN && timer >= upTime) {
+        if (state == STATE_DOWN && timer >= downTime) {
             ChangeState(STATE_UP);
         }
-        if (state == STATE_UP && timer >= downTime) {
+        if (state == STATE_UP && timer >= upTime) {
             ChangeState(STATE_DOWN);
         }
     }

@@ -54,9 +54,9 @@ public class LevelCreatorSharedParams : MonoBehaviour {
                 // A null filename means create a new level; otherwise that file is loaded into the
                 // editor.
                 if (selectedLevelFilename == null) {
-                    StartCoroutine(createNewAvatar(lc));
+                    StartCoroutine(createNewLevel(lc));
                 } else {
-                    StartCoroutine(editAvatar(lc));
+                    StartCoroutine(editLevel(lc));
 
                 }
             }
@@ -79,17 +79,17 @@ public class LevelCreatorSharedParams : MonoBehaviour {
         }
     }
 
-    IEnumerator editAvatar(LevelCreator ac)
+    IEnumerator editLevel(LevelCreator lc)
     {
         yield return new WaitForEndOfFrame();
 
-        ac.LoadLevelFromFile(selectedLevelFilename);
+        lc.LoadLevelFromFile(selectedLevelFilename);
         // Cleared after loading, so the next visit to the creator starts a new level unless a file
         // is chosen again.
         selectedLevelFilename = null;
     }
 
-    IEnumerator createNewAvatar(LevelCreator lc)
+    IEnumerator createNewLevel(LevelCreator lc)
     {
         yield return new WaitForEndOfFrame();
         lc.CreateNewLevel();

@@ -57,7 +57,7 @@ public class LevelGameplayManager : MonoBehaviour
 	/// Counts down from 500 seconds and is added to the score on a win, so a faster finish scores
 	/// higher.
 	/// </summary>
-	private float levelTimerMax = 500;
+	private float levelTimeCounter = 500;
 	
 
 
@@ -82,8 +82,8 @@ public class LevelGameplayManager : MonoBehaviour
 
 	void Update(){
 
-		levelTimerMax -= Time.deltaTime;
-		levelTimerMax = Mathf.Clamp (levelTimerMax, 0f, 500f);
+		levelTimeCounter -= Time.deltaTime;
+		levelTimeCounter = Mathf.Clamp (levelTimeCounter, 0f, 500f);
 	}
 
 	IEnumerator start ()
@@ -259,7 +259,7 @@ public class LevelGameplayManager : MonoBehaviour
 		// The sum of all toilet amounts decides the result; above 0.3 is a win.
 		if (percentage > 0.3f) {
 			sharedParams.starPercentage = percentage;
-			sharedParams.score += (int)levelTimerMax;
+			sharedParams.score += (int)levelTimeCounter;
 			Debug.Log ("LEVEL WON");
 
 			// Only a play started from the level list goes to a result scene; from the editor a

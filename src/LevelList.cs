@@ -82,20 +82,20 @@ public class LevelList : MonoBehaviour
 				GameObject g = Instantiate<GameObject> (levelThumbnailPrefab, levels);
 				// Keeps the new-level button after every thumbnail.
 				newLevelButton.transform.SetAsLastSibling ();
-				LevelThumbnail at = g.GetComponent<LevelThumbnail> ();
-				at.LoadImage (collection, file);
-				thumbnails.Add (at);
-				at.onClick.AddListener (onLevelClick);
-				at.onDelete.AddListener (onDeleteClick);
+				LevelThumbnail thumbnail = g.GetComponent<LevelThumbnail> ();
+				thumbnail.LoadImage (collection, file);
+				thumbnails.Add (thumbnail);
+				thumbnail.onClick.AddListener (onLevelClick);
+				thumbnail.onDelete.AddListener (onDeleteClick);
 				yield return new WaitForEndOfFrame ();
 			}
 		}
 		scrollView.horizontalNormalizedPosition = 1f;
 	}
 
-	void onDeleteClick (LevelThumbnail arg0)
+	void onDeleteClick (LevelThumbnail thumbnail)
 	{
-		StartCoroutine (deleteLevel (arg0));
+		StartCoroutine (deleteLevel (thumbnail));
 	}
 
 	IEnumerator deleteLevel (LevelThumbnail l)
@@ -111,15 +111,15 @@ public class LevelList : MonoBehaviour
 			// The level file and its image are both found by levelName, so the file on disk must
 			// be named exactly that.
 			string actualFile = Path.Combine (levelsDir, l.Collection.levelName);
-			string imageDir = Path.Combine (levelsDir, "images");
+			string imagePath = Path.Combine (levelsDir, "images");
 			
-			imageDir = Path.Combine (imageDir, l.Collection.levelName + ".png");
+			imagePath = Path.Combine (imagePath, l.Collection.levelName + ".png");
 			
 			if (File.Exists (actualFile)) {
 				File.Delete (actualFile);
 			}
-			if (File.Exists (imageDir)) {
-				File.Delete (imageDir);
+			if (File.Exists (imagePath)) {
+				File.Delete (imagePath);
 			}
 			Destroy (l.gameObject);
 		}
@@ -164,16 +164,16 @@ public class LevelList : MonoBehaviour
 	public void PlayLevelImport ()
 	{
 		string data = GUIUtility.systemCopyBuffer;
-		// The payload is base64 between the two markers; 16 is the start marker's length, so s <
-		// 16 means the marker is missing.
-		var s = data.IndexOf ("##ATLEVELSTART##") + 16;
-		var en = data.IndexOf ("##ATLEVELEND##");
-		if (s < 16 || en < s) {
+		// The payload is base64 between the two markers; 16 is the start marker's length, so a
+		// start below 16 means the marker is missing.
+		var start = data.IndexOf ("##ATLEVELSTART##") + 16;
+		var end = data.IndexOf ("##ATLEVELEND##");
+		if (start < 16 || end < start) {
 			Debug.Log ("Cannot parse data");
 			return;
 		}
 		
-		data = data.Substring (s, en - s);
+		data = data.Substring (start, end - start);
 		Debug.Log(data);
 		byte[] base64bytes;
 		try {

@@ -69,14 +69,14 @@ public class LevelPopup : MonoBehaviour
 		this.levelFilePath = filePath;
 		Texture2D tex = null;
 		byte[] fileData;
-		string dir = Path.Combine (Application.persistentDataPath, "levels");
-		dir = Path.Combine (dir, "images");
+		string imagePath = Path.Combine (Application.persistentDataPath, "levels");
+		imagePath = Path.Combine (imagePath, "images");
 		// The preview image is stored as levels/images/<levelName>.png; if it is missing the old
 		// sprite is kept.
-		dir = Path.Combine (dir, data.levelName + ".png");
+		imagePath = Path.Combine (imagePath, data.levelName + ".png");
 		this.text.text = data.displayName;
-		if (File.Exists (dir)) {
-			fileData = File.ReadAllBytes (dir);
+		if (File.Exists (imagePath)) {
+			fileData = File.ReadAllBytes (imagePath);
 			tex = new Texture2D (2, 2);
 			tex.LoadImage (fileData);
 			thumbnail.sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f), 100);

@@ -318,23 +318,23 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 				return;
 			}
 
-			Transform lastAdded = projectiles[0].transform;
+			Transform rightmost = projectiles[0].transform;
 
-			float lastX = lastAdded.position.x;
+			float lastX = rightmost.position.x;
 			foreach (GameObject go in projectiles)
 			{
 				Transform lookingAt = go.transform;
 
 				if (lookingAt.position.x > lastX)
 				{
-					lastAdded = lookingAt;
+					rightmost = lookingAt;
 					lastX = lookingAt.position.x;
 
 				}
 			}
 
-			if (lastAdded)
-				t = lastAdded;
+			if (rightmost)
+				t = rightmost;
 			else
 			{
 				ChangeState(IDLE);

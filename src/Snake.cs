@@ -41,7 +41,6 @@ public class Snake : MonoBehaviour, IProjectileCollidable {
         }
 
         timer += Time.deltaTime;
-        // Unlike the other targets, each state here waits on the timer with its own name.
         if (state == STATE_DOWN && timer >= downTime) {
             ChangeState(STATE_UP);
         }

@@ -79,10 +79,10 @@ public class TouchControl : MonoBehaviour {
 			Touch t2 = Input.GetTouch(1);
 
 			// Position minus deltaPosition gives each finger's position on the previous frame.
-			Vector2 t1Delta = t1.position-t1.deltaPosition;			
-			Vector2 t2Delta = t2.position-t2.deltaPosition;
+			Vector2 t1PrevPos = t1.position-t1.deltaPosition;			
+			Vector2 t2PrevPos = t2.position-t2.deltaPosition;
 			
-			float prevDist = (t1Delta - t2Delta).magnitude;
+			float prevDist = (t1PrevPos - t2PrevPos).magnitude;
 			float currentDist = (t1.position - t2.position).magnitude;
 			
 			// Positive when the fingers move closer together; the z step below then moves the

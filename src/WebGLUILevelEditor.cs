@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class WebGLUILevelEditor : MonoBehaviour
 {
-    private LevelPreviewProjectileFollowCam touchControl;
+    private LevelPreviewProjectileFollowCam followCam;
 
     /// <summary>
     /// Binds to the first LevelPreviewProjectileFollowCam found at Start; every button method below
@@ -10,7 +10,7 @@ public class WebGLUILevelEditor : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        touchControl = FindObjectOfType<LevelPreviewProjectileFollowCam>();
+        followCam = FindObjectOfType<LevelPreviewProjectileFollowCam>();
     }
 
 
@@ -19,31 +19,31 @@ public class WebGLUILevelEditor : MonoBehaviour
     /// </summary>
     public void OnZoomInDown()
     {
-        touchControl.StartZoomIn();
+        followCam.StartZoomIn();
     }
 
     public void OnZoomOutDown()
     {
-        touchControl.StartZoomOut();
+        followCam.StartZoomOut();
     }
 
     public void OnZoomUp()
     {
-        touchControl.StopZooming();
+        followCam.StopZooming();
     }
 
     public void OnPanLeftDown()
     {
-        touchControl.StartPanLeft();
+        followCam.StartPanLeft();
     }
 
     public void OnPanRightDown()
     {
-        touchControl.StartPanRight();
+        followCam.StartPanRight();
     }
 
     public void OnPanUp()
     {
-        touchControl.StopPanning();
+        followCam.StopPanning();
     }
 }
