@@ -17,11 +17,11 @@ public class Bg2Parrot : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		EditorLevelObject[] e_array = FindObjectsOfType<EditorLevelObject>();
+		EditorLevelObject[] levelObjects = FindObjectsOfType<EditorLevelObject>();
 		// Needs at least one EditorLevelObject in the scene.
-		Vector3 max = e_array[0].transform.position;
+		Vector3 max = levelObjects[0].transform.position;
 
-		foreach(EditorLevelObject e in e_array)
+		foreach(EditorLevelObject e in levelObjects)
 		    if (e.transform.position.x > max.x) max = e.transform.position;
 
 		rightPos = max.x + 50;

@@ -28,13 +28,13 @@ public class ClosetFillListUI : MonoBehaviour {
         Transform []closets = GameManager.instance.closets.OrderBy (c => c.position.x).ToArray ();
 
         foreach (Transform c in closets) {
-            GameObject o = Instantiate (closetFillUIPrefab) as GameObject;
-            Transform o_T = o.GetComponent<Transform>();
-            o_T.SetParent(GetComponent<Transform>());
-            o_T.localScale = Vector3.one;
-            o_T.localPosition = new Vector3(o_T.localPosition.x, o_T.localPosition.y, 0);
+            GameObject fillUI = Instantiate (closetFillUIPrefab) as GameObject;
+            Transform fillUITransform = fillUI.GetComponent<Transform>();
+            fillUITransform.SetParent(GetComponent<Transform>());
+            fillUITransform.localScale = Vector3.one;
+            fillUITransform.localPosition = new Vector3(fillUITransform.localPosition.x, fillUITransform.localPosition.y, 0);
             // Each closet needs a Closet component, else lookups fail.
-            closetUI.Add (c.GetComponent<Closet>(), o);
+            closetUI.Add (c.GetComponent<Closet>(), fillUI);
         }
     }
 

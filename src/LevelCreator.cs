@@ -105,14 +105,14 @@ public class LevelCreator : MonoBehaviour
 		sendButton.onClick.AddListener(sendLevel);
 
 		// Hide the vertical scrollbars of the list scroll views
-		var scroolRects = backgrounds.transform.parent.GetComponentsInChildren<ScrollRect>(true);
-		foreach(var scrollRect in scroolRects)
+		var scrollRects = backgrounds.transform.parent.GetComponentsInChildren<ScrollRect>(true);
+		foreach(var scrollRect in scrollRects)
         {
-			var gob = scrollRect.verticalScrollbar.gameObject;
+			var scrollbar = scrollRect.verticalScrollbar.gameObject;
 			// The scrollbar is detached before deactivation so the ScrollRect no longer refers to
 			// it or tries to show it.
 			scrollRect.verticalScrollbar = null;
-			gob.SetActive(false);
+			scrollbar.SetActive(false);
         }
 
 		editor.objectRemoved.AddListener(onObjectRemoved);
@@ -437,15 +437,15 @@ public class LevelCreator : MonoBehaviour
 			}
 		}
 		
-		var rr = AssetPath.LoadResourceAsync<GameObject>(lo.prefab);
+		var request = AssetPath.LoadResourceAsync<GameObject>(lo.prefab);
 		
 		loadingOverlay.Show();
-		while (!rr.isDone)
+		while (!request.isDone)
         {
 			yield return new WaitForEndOfFrame();
 		}
 		loadingOverlay.Hide();
-		var resource = rr.asset as GameObject;
+		var resource = request.asset as GameObject;
 
 		GameObject gobj;
 		if (lo.category == LevelObjectCategory.BACKGROUND)
@@ -527,12 +527,12 @@ public class LevelCreator : MonoBehaviour
 		g.GetComponent<SelectedAvatarThumbnail>().onCloseClick.AddListener(removeTurd);
 	}
 
-	private void removeTurd(SelectedAvatarThumbnail sat)
+	private void removeTurd(SelectedAvatarThumbnail thumbnail)
 	{
-		StartCoroutine(showRemoveTurdConfirmDialog(sat));
+		StartCoroutine(showRemoveTurdConfirmDialog(thumbnail));
 	}
 
-	private IEnumerator showRemoveTurdConfirmDialog(SelectedAvatarThumbnail sat)
+	private IEnumerator showRemoveTurdConfirmDialog(SelectedAvatarThumbnail thumbnail)
     {
 		var g = Instantiate(deleteConfirmDialogPrefab);
 		var dialog = g.GetComponent<DeleteConfirm>();
@@ -545,9 +545,9 @@ public class LevelCreator : MonoBehaviour
 
 		if (dialog.accepted)
 		{
-			var matchData = addedTurds.Find(i => i.avatarName == sat.GetComponent<AvatarThumbnail>().AvatarJsonDataCollection.avatarName);
+			var matchData = addedTurds.Find(i => i.avatarName == thumbnail.GetComponent<AvatarThumbnail>().AvatarJsonDataCollection.avatarName);
 			addedTurds.Remove(matchData);
-			Destroy(sat.gameObject);
+			Destroy(thumbnail.gameObject);
 		}
 		Destroy(g);
 	}
@@ -636,9 +636,9 @@ public class LevelCreator : MonoBehaviour
 
 		oldDisplayName = alodc.displayName;
 
-		foreach (AvatarJsonDataCollection ts in alodc.selectedTurds)
+		foreach (AvatarJsonDataCollection turd in alodc.selectedTurds)
 		{
-			AddTurd(ts);
+			AddTurd(turd);
 		}
 
 		isLoadedLevel = true;

@@ -609,7 +609,7 @@ public class LevelEditor : MonoBehaviour {
     /// Returns dragStartPosition when the spot is rejected.
     /// </summary>
     Vector3 getValidPosition (Vector3 position) {
-        float default_topLevel = 6f;
+        float topLevel = 6f;
 //Mask to raycast on the object layer or the ground layer
         EditorLevelObject l = editingObject.GetComponent<EditorLevelObject> ();
 
@@ -627,7 +627,7 @@ public class LevelEditor : MonoBehaviour {
             Vector3 leftBottomEdge = position;
 
             // Rejects positions above y 6 and any left of the slingshot.
-            if (leftBottomEdge.y > default_topLevel) {
+            if (leftBottomEdge.y > topLevel) {
                 Debug.Log ("Top level exceeded, snap to old");
                 return l.dragStartPosition;
             }
@@ -663,7 +663,7 @@ public class LevelEditor : MonoBehaviour {
                 float oldOffsetDifference = editingObject.transform.position.y - objectBottomOffset.y;
 //Update the new y position by adding back the difference to the collided y position
                 newCollidedPosition.y += oldOffsetDifference;
-                if (newCollidedPosition.y > default_topLevel) {
+                if (newCollidedPosition.y > topLevel) {
                     Debug.Log ("Top level exceeded, snap to old");
                     return l.dragStartPosition;
                 }
@@ -698,7 +698,7 @@ public class LevelEditor : MonoBehaviour {
 //Update the new y position by adding back the difference to the collided y position
                 newCollidedPosition.y += oldOffsetDifference;
                 Debug.Log (newCollidedPosition);
-                if (newCollidedPosition.y > default_topLevel) {
+                if (newCollidedPosition.y > topLevel) {
                     Debug.Log ("Top level exceeded, snap to old");
                     return l.dragStartPosition;
                 }
@@ -734,7 +734,7 @@ public class LevelEditor : MonoBehaviour {
                 // Shifts by the gap between the sprite and collider centres, so the sprite rather
                 // than the collider lines up.
                 newCollidedPosition2.x += editingObject.GetComponent<SpriteRenderer> ().bounds.center.x - b.center.x;
-                if (newCollidedPosition2.y > default_topLevel) {
+                if (newCollidedPosition2.y > topLevel) {
                     Debug.Log ("Top level exceeded, snap to old = " + l.OldStablePosition);
                     
                     return l.dragStartPosition;

@@ -58,11 +58,11 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 		leftEndPosForCamera = transform.position;
 		leftEndPosForCamera.x = slingRef.transform.position.x;
 
-		ToiletCollider[] toiletCollider_array = FindObjectsOfType<ToiletCollider>();
+		ToiletCollider[] toiletColliders = FindObjectsOfType<ToiletCollider>();
 		// Needs at least one ToiletCollider in the scene, or indexing the empty array throws.
-		rightEndPosForCamera = toiletCollider_array[0].transform.position;
+		rightEndPosForCamera = toiletColliders[0].transform.position;
 
-		foreach(ToiletCollider toiletCollider in toiletCollider_array)
+		foreach(ToiletCollider toiletCollider in toiletColliders)
 			if (toiletCollider.transform.position.x > rightEndPosForCamera.x)
 				rightEndPosForCamera = toiletCollider.transform.position;
 
@@ -222,10 +222,10 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 			Vector3 touch0Pos = mainCamera.ScreenToWorldPoint(new Vector3(touchZero.position.x, touchZero.position.y, -transform.position.z));
 			Vector3 touch1Pos = mainCamera.ScreenToWorldPoint(new Vector3(touchOne.position.x, touchOne.position.y, -transform.position.z));
 
-			Vector3 midd = (touch0Pos + touch1Pos) / 2;
+			Vector3 middle = (touch0Pos + touch1Pos) / 2;
 
 
-			Vector3 target = Vector3.MoveTowards(transform.position, midd, 0.5f);
+			Vector3 target = Vector3.MoveTowards(transform.position, middle, 0.5f);
 			
 			// Pinch change is scaled by 96/dpi so zoom feels alike across screen densities;
 			// fingers moving apart give a negative diff and raise z.

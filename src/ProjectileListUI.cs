@@ -116,11 +116,11 @@ public class ProjectileListUI : MonoBehaviour
 		hash.Add("time", 1f);
 		iTween.MoveTo(gameObject, hash);
 
-		Hashtable hashb = new Hashtable();
-		hashb.Add("position", positionUiBase);
-		hashb.Add("islocal", true);
-		hashb.Add("time", 1f);
-		iTween.MoveTo(projectileListBaseUI.gameObject, hashb);
+		Hashtable baseHash = new Hashtable();
+		baseHash.Add("position", positionUiBase);
+		baseHash.Add("islocal", true);
+		baseHash.Add("time", 1f);
+		iTween.MoveTo(projectileListBaseUI.gameObject, baseHash);
 	}
 
 	

@@ -7,7 +7,7 @@ public class Shake : MonoBehaviour {
 	
 	private float shakeDecay = 0.0003f;
 	private float shakeIntensity = 0.01f;
-	private float sd, si;
+	private float decay, intensity;
 	private Transform T;
 
 	void Awake(){
@@ -18,20 +18,20 @@ public class Shake : MonoBehaviour {
 
 	void Update()
 	{
-		if(si > 0)
+		if(intensity > 0)
 		{
 			// Offsets are relative to the pose saved when the shake began.
-			T.localPosition = originPosition + Random.insideUnitSphere * si;
+			T.localPosition = originPosition + Random.insideUnitSphere * intensity;
 			
 			T.localRotation = new Quaternion(
-				originRotation.x + Random.Range(-si,si),
-				originRotation.y + Random.Range(-si,si),
-				originRotation.z + Random.Range(-si,si),
-				originRotation.w + Random.Range(-si,si));
+				originRotation.x + Random.Range(-intensity,intensity),
+				originRotation.y + Random.Range(-intensity,intensity),
+				originRotation.z + Random.Range(-intensity,intensity),
+				originRotation.w + Random.Range(-intensity,intensity));
 			
 			// Intensity drops each frame. A full shake lasts about 34 frames, and a half shake
 			// lasts just as long.
-			si -= sd;
+			intensity -= decay;
 		}else{
 			T.localPosition = originPosition;
 			T.localRotation = originRotation;
@@ -41,22 +41,22 @@ public class Shake : MonoBehaviour {
 	public void DoShake(){
 		// The pose is saved only when not already shaking, so a displaced pose is never saved as
 		// the rest pose.
-		if(si <= 0){
+		if(intensity <= 0){
 			originPosition = T.localPosition;
 			originRotation = T.localRotation;
 		}
 
-		si = shakeIntensity;
-		sd = shakeDecay;
+		intensity = shakeIntensity;
+		decay = shakeDecay;
 	}
 
 	public void DoHalfShake(){
-		if(si <= 0){
+		if(intensity <= 0){
 			originPosition = T.localPosition;
 			originRotation = T.localRotation;
 		}
 		
-		si = shakeIntensity / 3f;
-		sd = shakeDecay / 3f;
+		intensity = shakeIntensity / 3f;
+		decay = shakeDecay / 3f;
 	}
 }

@@ -11,7 +11,7 @@ public class SoundManager : MonoBehaviour {
 
 
 	struct VolumeTweenData {
-		public AudioSource m;
+		public AudioSource source;
 		public float totalTime;
 		public float currentTime;
 		public float startVolume;
@@ -22,7 +22,7 @@ public class SoundManager : MonoBehaviour {
 		/// concatenation still uses the default.
 		/// </summary>
 		public string ToString() {
-			return "m = " + m + "\nCurrentTime/TotalTime = " + currentTime + "/" + totalTime + 
+			return "source = " + source + "\nCurrentTime/TotalTime = " + currentTime + "/" + totalTime + 
 				"\nStartVolume/TargetVolume = " + startVolume + "/" + targetVolume;
 		}
 	}
@@ -78,7 +78,7 @@ public class SoundManager : MonoBehaviour {
 		sfx.PlayOneShot(clips[index]);
 	}
 
-	#endregion SFX MAnagement
+	#endregion SFX Management
 
 
 	#region Music Management
@@ -86,76 +86,76 @@ public class SoundManager : MonoBehaviour {
 	public void PlayMusic(AudioClip clip, bool forceStart, bool loop = false, float volume = 1f, float crossfadeTime = 0f) {
 		
 		// Same clip is playing, don't restart it
-		if (currentMusic.m != null && currentMusic.m.isPlaying && currentMusic.m.clip == clip && !forceStart) {
+		if (currentMusic.source != null && currentMusic.source.isPlaying && currentMusic.source.clip == clip && !forceStart) {
 			return;
 		}
 
-		if (currentMusic.m != null) {
+		if (currentMusic.source != null) {
 			// The old track moves to fadeMusic; a track still fading there is stopped first.
 			StopMusic(crossfadeTime);
 		}
 
 		currentMusic = new VolumeTweenData();
-		currentMusic.m = gameObject.AddComponent<AudioSource>();
-		currentMusic.m.loop = loop;
-		currentMusic.m.playOnAwake = false;
-		currentMusic.m.clip = clip;
+		currentMusic.source = gameObject.AddComponent<AudioSource>();
+		currentMusic.source.loop = loop;
+		currentMusic.source.playOnAwake = false;
+		currentMusic.source.clip = clip;
 		// Starts silent and fades up to the given volume over crossfadeTime in Update.
-		currentMusic.m.volume = 0;
+		currentMusic.source.volume = 0;
 		currentMusic.currentTime = 0;
 		currentMusic.totalTime = crossfadeTime;
-		currentMusic.startVolume = currentMusic.m.volume;
+		currentMusic.startVolume = currentMusic.source.volume;
 		currentMusic.targetVolume = volume;
-		currentMusic.m.Play();
+		currentMusic.source.Play();
 
 	}
 
 	public void StopMusic(float fadeTime = 0f) {
 		
-		if (currentMusic.m == null) {
+		if (currentMusic.source == null) {
 			return;
 		}
 
-		if (fadeMusic.m != null) {
-			fadeMusic.m.Stop();
-			Destroy(fadeMusic.m);
+		if (fadeMusic.source != null) {
+			fadeMusic.source.Stop();
+			Destroy(fadeMusic.source);
 		}
 		fadeMusic = currentMusic;
 		currentMusic = new VolumeTweenData();
 		
 		fadeMusic.currentTime = 0;
 		fadeMusic.totalTime = fadeTime;
-		fadeMusic.startVolume = fadeMusic.m.volume;
+		fadeMusic.startVolume = fadeMusic.source.volume;
 		fadeMusic.targetVolume = 0f;
 	}
 
 	void Update() {
 		
-		if (currentMusic.m != null) {
+		if (currentMusic.source != null) {
 			// A fade of no time is at its end at once. Example: 0.5s of a 2s fade gives t=0.25.
 			float t = currentMusic.totalTime > 0 ? currentMusic.currentTime / currentMusic.totalTime : 1f;
 			t = Mathf.Clamp01(t);
-			currentMusic.m.volume = Mathf.Lerp(currentMusic.startVolume, currentMusic.targetVolume, t);
+			currentMusic.source.volume = Mathf.Lerp(currentMusic.startVolume, currentMusic.targetVolume, t);
 
 			if (currentMusic.currentTime < currentMusic.totalTime) {
 				currentMusic.currentTime += Time.deltaTime;
 			}
 		}
 
-		if (fadeMusic.m != null) {
+		if (fadeMusic.source != null) {
 			float t = fadeMusic.currentTime / fadeMusic.totalTime;
 			t = Mathf.Clamp01(t);
-			fadeMusic.m.volume = Mathf.Lerp(fadeMusic.startVolume, fadeMusic.targetVolume, t);
+			fadeMusic.source.volume = Mathf.Lerp(fadeMusic.startVolume, fadeMusic.targetVolume, t);
 			fadeMusic.currentTime += Time.deltaTime;
 
 			// Stops and removes the AudioSource only after the full fade time has passed.
 			if (fadeMusic.currentTime > fadeMusic.totalTime) {
-				fadeMusic.m.Stop();
-				Destroy(fadeMusic.m);
+				fadeMusic.source.Stop();
+				Destroy(fadeMusic.source);
 				fadeMusic = new VolumeTweenData();
 			}
 		}
 	}
 
-	#endregion Music Managemtn
+	#endregion Music Management
 }

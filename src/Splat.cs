@@ -66,21 +66,21 @@ public class Splat : MonoBehaviour {
 
         // The splat is always the first splatter prefab; it is parented to the hit obstacle so it
         // moves with it.
-        GameObject p2 = Instantiate<GameObject>(GameManager.instance.splatterPrefabs[0]);
-        p2.GetComponent<SpriteRenderer>().material.SetColor("_Color", data.splatColor);
+        GameObject splat = Instantiate<GameObject>(GameManager.instance.splatterPrefabs[0]);
+        splat.GetComponent<SpriteRenderer>().material.SetColor("_Color", data.splatColor);
 
         // Draws one sorting step above the obstacle so the splat sits on top of it.
         if (s.obstacle.GetComponent<SpriteRenderer>() != null)
         {
-            p2.GetComponent<SpriteRenderer>().sortingOrder = s.obstacle.GetComponent<SpriteRenderer>().sortingOrder + 1;
+            splat.GetComponent<SpriteRenderer>().sortingOrder = s.obstacle.GetComponent<SpriteRenderer>().sortingOrder + 1;
         }
 
-        Transform T2 =  p2.GetComponent<Transform>();
-        T2.position = pos;
-        T2.localScale = new Vector3(size, size, size);
-        T2.SetParent(s.obstacle.GetComponent<Transform>());
+        Transform splatTransform =  splat.GetComponent<Transform>();
+        splatTransform.position = pos;
+        splatTransform.localScale = new Vector3(size, size, size);
+        splatTransform.SetParent(s.obstacle.GetComponent<Transform>());
         // Zero local z keeps the splat in the obstacle's plane after reparenting.
-        T2.localPosition = new Vector3(T2.localPosition.x, T2.localPosition.y, 0);
+        splatTransform.localPosition = new Vector3(splatTransform.localPosition.x, splatTransform.localPosition.y, 0);
         #endregion
 
         // Removal comes last because the projectile's position is read above.

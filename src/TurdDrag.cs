@@ -30,7 +30,7 @@ public class TurdDrag : MonoBehaviour
     private AvatarProperties data;
     private bool thrown;
 
-    private PlayableTurd pt;
+    private PlayableTurd playableTurd;
     private float userCancelVelSqr = 50f;
 
     void Awake () {
@@ -44,7 +44,7 @@ public class TurdDrag : MonoBehaviour
 
         transform = GetComponent<Transform>();
         rigidbody = GetComponent<Rigidbody2D>();
-        pt = GetComponent<PlayableTurd>();
+        playableTurd = GetComponent<PlayableTurd>();
 
         // The body stays kinematic while aiming, so gravity cannot pull it off the sling.
         rigidbody.isKinematic = true;
@@ -55,7 +55,7 @@ public class TurdDrag : MonoBehaviour
 
         slingshotRef = FindObjectOfType<SlingshotRef>();
 
-        transform.position = slingshotRef.projectileInitPosTransform.position + pt.calculateBottomOffset ();
+        transform.position = slingshotRef.projectileInitPosTransform.position + playableTurd.calculateBottomOffset ();
 
         projectileInitPosition = transform.position;
         levelGameplayManager = FindObjectOfType<LevelGameplayManager>();
@@ -142,8 +142,8 @@ public class TurdDrag : MonoBehaviour
             gameObject.AddComponent<TurdPowerDropdown>();
         else if (data.power == TurdPower.SPLITTER){
 
-            TurdPowerSplitter tps = gameObject.AddComponent<TurdPowerSplitter>();
-            tps.CreateSplitters();
+            TurdPowerSplitter splitter = gameObject.AddComponent<TurdPowerSplitter>();
+            splitter.CreateSplitters();
         }
         else if (data.power == TurdPower.NONE)
             gameObject.AddComponent<TurdPowerBase>();
