@@ -22,7 +22,7 @@ public class Closet : MonoBehaviour, IProjectileCollidable {
 	
 	public float amount
 	{
-		get { return (float)currentFillCount/(float)maxFillCount; }
+		get { return (float)currentFillCount/maxFillCount; }
 	}
 
 	void Start () {	

@@ -28,7 +28,7 @@ public class ClosetFillListUI : MonoBehaviour {
         Transform []closets = GameManager.instance.closets.OrderBy (c => c.position.x).ToArray ();
 
         foreach (Transform c in closets) {
-            GameObject fillUI = Instantiate (closetFillUIPrefab) as GameObject;
+            GameObject fillUI = Instantiate (closetFillUIPrefab);
             Transform fillUITransform = fillUI.GetComponent<Transform>();
             fillUITransform.SetParent(GetComponent<Transform>());
             fillUITransform.localScale = Vector3.one;

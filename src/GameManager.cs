@@ -237,7 +237,7 @@ public class GameManager : MonoBehaviour {
 	{
 		ChangeState(STATE_WAITING_TO_THROW);
 		
-		currentProjectile = Instantiate(data.prefab) as GameObject;		
+		currentProjectile = Instantiate(data.prefab);		
 		currentProjectile.GetComponent<Transform>().position = pos;
 		
 		// just to make sure all events have happened, such as Awake() and Start() function calls.

@@ -459,7 +459,6 @@ public class LevelEditor : MonoBehaviour {
             if (editingObject != null) {
                 overlayUI.GetComponent<LevelEditorObjectOverlayUI> ().closeButton.interactable = true;
                 //Show the Edit UI - copy, close and set selection matching this object's size
-                Bounds bounds = editingObject.GetComponent<SpriteRenderer> ().bounds;
                 alignOverlayUI ();
             }
 
@@ -516,16 +515,13 @@ public class LevelEditor : MonoBehaviour {
                 difference.z = 0;
 
                 float screenShiftDpiFactor = 1.0f;
-                float screenShiftMultiplyFactor = 0.6f;
+                float screenShiftMultiplyFactor = 0.9f;
 
                 if (Screen.dpi > 0) {
                     // Scales a 96-dpi screen to 1; Screen.dpi is 0 when unknown, so the factor
                     // then stays 1.
                     screenShiftDpiFactor = 96f / Screen.dpi;
                 }
-                // This replaces the 0.6 set above, so 0.9 is the value used.
-                screenShiftMultiplyFactor = 0.9f;
-
 //We need to apply the screen shift to get the actual object's new location - its dpi independent now!!
                 editingObject.transform.localPosition = targetDownStartPosition + difference * objectDragSpeed * screenShiftMultiplyFactor * screenShiftDpiFactor;
 

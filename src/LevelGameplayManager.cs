@@ -180,9 +180,8 @@ public class LevelGameplayManager : MonoBehaviour
 	public void OnProjectileDroppedInsideToilet (Collision2D collision2d)
 	{
 		// Each projectile that lands in a toilet adds 50 points.
-		sharedParams.score += 50;
+		sharedParams.score += GameManager.SCORE_TARGET_DROP;
 		GameObject projectile = collision2d.collider.gameObject;
-		GameObject toilet = collision2d.otherCollider.gameObject;
 		RemoveProjectile (projectile);
 		StartCoroutine (checkLevelComplete ());
 	}
@@ -251,10 +250,8 @@ public class LevelGameplayManager : MonoBehaviour
 		}
 		gameCompleted = true;
 		float percentage = 0;
-		int n = 0;
 		foreach (var t in toilets) {
 			percentage += t.Amount;
-			n++;
 		}
 		// The sum of all toilet amounts decides the result; above 0.3 is a win.
 		if (percentage > 0.3f) {

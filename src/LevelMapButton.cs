@@ -112,12 +112,10 @@ public class LevelMapButton : MonoBehaviour
         }
         else
         {
-            // This colour is replaced at once; only the half-alpha text colour is applied to
-            // locked buttons.
-            Color c = new Color(0.8f, 0.8f, 0.8f);
+            // Locked buttons show the disabled sprite and half-alpha text.
             S.sprite = disabledSprite;
             
-            c = text.color;
+            Color c = text.color;
             c.a = 0.5f;
 
             text.color = c;

@@ -11,7 +11,6 @@ public class LevelObjectCategoryButton : MonoBehaviour
 	public Sprite highlightedTexture;
 	public bool selectedByDefault;
 	Button button;
-	Image image;
 	private bool selected;
 
 	public bool Selected {
@@ -28,7 +27,6 @@ public class LevelObjectCategoryButton : MonoBehaviour
 	void Start ()
 	{
 		button = GetComponent <Button> ();
-		image = GetComponent <Image> ();
 		button.onClick.AddListener (onClicked);
 		if (selectedByDefault) {
 			// Runs the click handler so the other tabs are cleared as well.

@@ -104,7 +104,6 @@ public class LevelPopup : MonoBehaviour
 			// without it fails.
 			string resourcesPath = filePath.Substring (filePath.IndexOf ("Data/"));
 			LevelObject levelObjectConfig = Resources.Load <LevelObject> (resourcesPath);
-			GameObject levelObjectPrefab = AssetPath.LoadResource <GameObject> (levelObjectConfig.prefab);
 			if (levelObjectConfig.category == LevelObjectCategory.TOILET) {
 				toiletCount++;
 			}
@@ -113,11 +112,7 @@ public class LevelPopup : MonoBehaviour
 			StartCoroutine (showMessage ("Add atleast one toilet to play this level."));
 			return false;
 		}
-		int turdCount = 0;
-		foreach (var turd in collection.selectedTurds) {
-			turdCount++;
-		}
-		if (turdCount == 0) {
+		if (collection.selectedTurds.Count == 0) {
 			StartCoroutine (showMessage ("Add atleast one turd to play this level."));
 			return false;
 		}

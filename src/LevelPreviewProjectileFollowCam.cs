@@ -187,17 +187,13 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 		{
 			transform.Translate(-Time.deltaTime * moveSpeed * 10, 0, 0);
 
-			Vector3 target = transform.position;
-			target = correctPos(target);
-			transform.position = target;
+			transform.position = correctPos(transform.position);
 		}
 		else if (panningRight)
 		{
 			transform.Translate(Time.deltaTime * moveSpeed * 10, 0, 0);
 
-			Vector3 target = transform.position;
-			target = correctPos(target);
-			transform.position = target;
+			transform.position = correctPos(transform.position);
 		}
 	}
 
@@ -257,9 +253,7 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 				transform.Translate(-touch.deltaPosition.x * realMoveSpeed, -touch.deltaPosition.y *realMoveSpeed, 0);
 			}
 
-			Vector3 target = transform.position;
-			target = correctPos(target);
-			transform.position = target;
+			transform.position = correctPos(transform.position);
 		}
 
 		// With no touch the last drag delta keeps moving the camera, decaying by 1% each frame, so
@@ -270,9 +264,7 @@ public class LevelPreviewProjectileFollowCam : MonoBehaviour
 
 			transform.Translate(-lastTouchDelta.x * realMoveSpeed, -lastTouchDelta.y *realMoveSpeed, 0);
 
-			Vector3 target = transform.position;
-			target = correctPos(target);
-			transform.position = target;
+			transform.position = correctPos(transform.position);
 		}
 	}
 

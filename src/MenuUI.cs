@@ -14,7 +14,7 @@ public class MenuUI : MonoBehaviour
     void Start()
     {
         // The screen is kept awake while the game runs.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         CommonVars.Init();
         Debug.Log(SoundManager.instance);
 

@@ -58,7 +58,7 @@ public class PoolManager : MonoBehaviour {
 		List<GameObject> objects = new List<GameObject>();
 
 		for(int i=0; i<count; i++) {
-			GameObject g = GameObject.Instantiate(prefab) as GameObject;
+			GameObject g = GameObject.Instantiate(prefab);
 			g.SetActive(false);
 			
 			// For playing safe
@@ -90,7 +90,7 @@ public class PoolManager : MonoBehaviour {
 		
 		// Could not find any item in the pool, create a new one:
 		Debug.Log("Pool overflow for " + name + ", So creating a new one");        
-		GameObject g2 = GameObject.Instantiate(namedPoolItems[name].prefab) as GameObject;
+		GameObject g2 = GameObject.Instantiate(namedPoolItems[name].prefab);
 		g2.SetActive(true);
 
 		// For playing safe

@@ -220,9 +220,7 @@ public class ProjectileDragging : MonoBehaviour {
     private void SetTrajectoryPoints( Vector3 pStartPosition, Vector3 pVelocity ) {
         float velocity = Mathf.Sqrt( ( pVelocity.x * pVelocity.x ) + ( pVelocity.y * pVelocity.y ) );
         float angle = Mathf.Rad2Deg * ( Mathf.Atan2( pVelocity.y, pVelocity.x ) );
-        float fTime = 0;
-
-        fTime += 0.1f;
+        float fTime = 0.1f;
         for ( int i = 0; i < numTrajectoryPoints; i++ ) {
             // Drag is subtracted from speed each step as a rough damping. It is not the physics
             // engine's drag model.

@@ -47,7 +47,6 @@ public class ProjectileListUI : MonoBehaviour
         // real projectile.
         projectileButtons.Add(null); //null at index 0. so rest of the buttons can couted 1 plus
         projectileIndex = 1; //1 plus. yes. look at above comment :)
-        projectileIndex = 1;
         while (projectileIndex <= maxButtons)
         {
             // Level data is 0-based while projectileIndex is 1-based, hence the minus one.
@@ -151,9 +150,8 @@ public class ProjectileListUI : MonoBehaviour
 			projectileButtons[i].GetComponent<Button>().interactable = false;
 			if (i == 1)
 			{
-				Vector3 scale = Vector3.one;
 				StartCoroutine(WaitAndEnableInteraction(projectileButtons[i], 1f));
-				TweenScale(projectileButtons[i], scale, iTween.EaseType.easeInOutBack, i * 0.1f);
+				TweenScale(projectileButtons[i], Vector3.one, iTween.EaseType.easeInOutBack, i * 0.1f);
 			}
 		}
 

@@ -58,8 +58,8 @@ public class Splitter : ProjectileBase {
         SoundManager.instance.PlaySingleSFX( data.powerSound, 1f, 1f );
 
         int baseValue = 5;
-        // With count 3 the vertical offsets are -5, 0 and +5. Integer division already floors.
-        int val = (int)Mathf.Floor( count / 2 ) * -baseValue;
+        // With count 3 the vertical offsets are -5, 0 and +5.
+        int val = count / 2 * -baseValue;
         for ( int it = 0; it < count; ++it ) {
             // Tagged so the trajectory manager finds them when it reloads on the power event.
             children[it].tag = "Projectile";

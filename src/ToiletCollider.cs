@@ -20,7 +20,7 @@ public class ToiletCollider : MonoBehaviour
 	{
 		get
 		{
-			return ((float)currentFillCount)/(float)maxFillCount;
+			return (float)currentFillCount/maxFillCount;
 		}
 	}
 
@@ -41,7 +41,7 @@ public class ToiletCollider : MonoBehaviour
 		// 1, more than 6 need 0.
 		maxFillCount = 6 / toilets.Length;
 
-		GameObject go = Instantiate(levelGameplayManager.toiletUI, levelGameplayManager.toiletFillListUI.transform) as GameObject;
+		GameObject go = Instantiate(levelGameplayManager.toiletUI, levelGameplayManager.toiletFillListUI.transform);
 		ui = go.GetComponent<ClosetUI>();
 	}
 	

@@ -127,7 +127,7 @@ public class TurdDrag : MonoBehaviour
 
         rigidbody.isKinematic = false;
         // The force is applied opposite to the pull, away from the sling's back anchor.
-        rigidbody.AddForce((Vector2)(-startVelocity * data.speedMultiplier), ForceMode2D.Impulse);
+        rigidbody.AddForce(-startVelocity * data.speedMultiplier, ForceMode2D.Impulse);
         GetComponent<CircleCollider2D>().radius = 4f;
 
         levelGameplayManager.OnProjectileThrown (gameObject);
@@ -168,8 +168,6 @@ public class TurdDrag : MonoBehaviour
     }
 
     void drag () {
-        float magnitude = data.speedMultiplier;
-
         // Original Position follows Camera
         Vector3 dragScreenSpace = Input.mousePosition;
         // The screen depth is set to the camera's distance from the sling plane, so the point
@@ -196,7 +194,7 @@ public class TurdDrag : MonoBehaviour
         Vector3 diffToSlingback = slingBackTransform.position - transform.position;
 
         // Line trajectory
-        Vector3 velocity = diffToSlingback * magnitude;
+        Vector3 velocity = diffToSlingback * data.speedMultiplier;
 
         float angle = Mathf.Atan2 (velocity.y, velocity.x) * Mathf.Rad2Deg;
         transform.eulerAngles = new Vector3 (0, 0, angle);
@@ -235,9 +233,7 @@ public class TurdDrag : MonoBehaviour
     void lineRendererUpdate () {
         // The rope is tied to the offset point in the character's local space, so it moves with
         // rotation.
-        Vector3 newOffset = data.slingshotOffset;
-
-        Vector3 offsetMod =  transform.TransformPoint(newOffset);
+        Vector3 offsetMod =  transform.TransformPoint(data.slingshotOffset);
         Vector2 diffToThrowStart = offsetMod - slingBackTransform.position;
         slingBackToProjectile.direction = diffToThrowStart;
         Vector3 ropeEnd = slingBackToProjectile.GetPoint (diffToThrowStart.magnitude);

@@ -22,7 +22,7 @@ public class TurdPowerSplitter : TurdPowerBase {
 
         for(int i=0; i<3; i++){
             
-            GameObject splitObj = (GameObject)Instantiate (this.gameObject, transform.parent);
+            GameObject splitObj = Instantiate (this.gameObject, transform.parent);
             splitObj.GetComponent<CircleCollider2D>().radius = 4f;
             splitObj.SetActive (false);
             splitObj.transform.localScale = transform.localScale * 0.8f;

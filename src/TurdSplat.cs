@@ -49,7 +49,7 @@ public class TurdSplat : MonoBehaviour
 
         Vector3 pos = collider.transform.position;
 
-        GameObject splatterObject = (GameObject)Instantiate(levelGameplayManager.splatterPrefab);
+        GameObject splatterObject = Instantiate(levelGameplayManager.splatterPrefab);
         splatterObject.GetComponent<SpriteRenderer>().material.SetColor("_Color", data.splatColor);
         if(otherCollider.GetComponent<SpriteRenderer>() != null)
             splatterObject.GetComponent<SpriteRenderer>().sortingOrder = (otherCollider.GetComponent<SpriteRenderer>().sortingOrder + 1);

@@ -60,14 +60,14 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.output("OpenURL " + url);
     }
 
-    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
     public static class Screen
     {
         public static int width = 1280;
         public static int height = 720;
         public static float dpi = 160;
-        public static int sleepTimeout = (int)SleepTimeout.SystemSetting;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
     }
 
     public static class GUIUtility
