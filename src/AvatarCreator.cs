@@ -537,8 +537,8 @@ public class AvatarCreator : MonoBehaviour
                 jd.avatarPartName
             );
             // IndexOf returns -1 if "Data/" is absent and Substring then throws.
-            var path2 = path.Substring(path.IndexOf("Data/"));
-            var ap = Resources.Load<AvatarPart>(path2);
+            var resourcePath = path.Substring(path.IndexOf("Data/"));
+            var ap = Resources.Load<AvatarPart>(resourcePath);
             
             var newPart = Instantiate(ap.prefab, avatarPosition);
             addedParts.Add(ap.category, newPart);

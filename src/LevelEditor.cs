@@ -722,20 +722,20 @@ public class LevelEditor : MonoBehaviour {
                     // hit object's x and the hit y are used.
                     newCollidedPosition = boundsHit.collider.GetComponent<PlaceOnTopHelper> ().Position;
                 }
-                Vector3 newCollidedPosition2 = new Vector3 (newCollidedPosition.x, newCollidedPosition.y, newTargetPos.z);
+                Vector3 placedPosition = new Vector3 (newCollidedPosition.x, newCollidedPosition.y, newTargetPos.z);
 //The difference in distance between the old height offset and new collided height offset
 
 //Update the new y position by adding back the difference to the collided y position
-                newCollidedPosition2.y += oldOffsetDifference;
+                placedPosition.y += oldOffsetDifference;
                 // Shifts by the gap between the sprite and collider centres, so the sprite rather
                 // than the collider lines up.
-                newCollidedPosition2.x += editingObject.GetComponent<SpriteRenderer> ().bounds.center.x - b.center.x;
-                if (newCollidedPosition2.y > topLevel) {
+                placedPosition.x += editingObject.GetComponent<SpriteRenderer> ().bounds.center.x - b.center.x;
+                if (placedPosition.y > topLevel) {
                     Debug.Log ("Top level exceeded, snap to old = " + l.OldStablePosition);
                     
                     return l.dragStartPosition;
                 }
-                if (newCollidedPosition2.x < slingPos.x) {
+                if (placedPosition.x < slingPos.x) {
                     Debug.Log ("Impossible to place to the left of sling");
                     return l.dragStartPosition;
                 }
@@ -743,7 +743,7 @@ public class LevelEditor : MonoBehaviour {
                 // at the top of the next call.
                 l.attachedTo = boundsHit.collider.gameObject;
                 boundsHit.collider.GetComponent<EditorLevelObject> ().placedObjectOnTop = l.gameObject;
-                return newCollidedPosition2;
+                return placedPosition;
             }
             Debug.Log ("Back to prev pos");
 //If the object is unable to place (either because it was dragged to an invalid touch position, or dragged over a valid touch position but it height is

@@ -90,15 +90,15 @@ public class PoolManager : MonoBehaviour {
 		
 		// Could not find any item in the pool, create a new one:
 		Debug.Log("Pool overflow for " + name + ", So creating a new one");        
-		GameObject g2 = GameObject.Instantiate(namedPoolItems[name].prefab);
-		g2.SetActive(true);
+		GameObject overflow = GameObject.Instantiate(namedPoolItems[name].prefab);
+		overflow.SetActive(true);
 
 		// For playing safe
-		g2.GetComponent<Transform>().parent = poolDump.GetComponent<Transform>();
+		overflow.GetComponent<Transform>().parent = poolDump.GetComponent<Transform>();
 
 		// The overflow copy joins the pool, so the pool grows and never shrinks.
-		gList.Add(g2);
-		return g2;
+		gList.Add(overflow);
+		return overflow;
 		
 	}
 	

@@ -18,7 +18,7 @@ public class PreviousTrajectoryManager : MonoBehaviour {
     private UnityEngine.Events.UnityAction onProjectileChanged;
     private UnityEngine.Events.UnityAction onStateChanged;
 
-    private Transform[] pTransform;
+    private Transform[] projectileTransforms;
     private bool isDrawing;
 
     private void Awake() {
@@ -47,7 +47,7 @@ public class PreviousTrajectoryManager : MonoBehaviour {
     /// </summary>
     private void ReloadProjectiles() {
         var gos = GameObject.FindGameObjectsWithTag( "Projectile" );
-        pTransform = gos.Select( go => {
+        projectileTransforms = gos.Select( go => {
             return go.GetComponent<Transform>();
         } ).ToArray();
     }
@@ -106,7 +106,7 @@ public class PreviousTrajectoryManager : MonoBehaviour {
     private void DropDot() {
         // Destroyed projectiles read as null and are skipped; each live one takes one dot per
         // tick.
-        foreach ( var projectile in pTransform ) {
+        foreach ( var projectile in projectileTransforms ) {
             if ( projectile == null ) {
                 continue;
             }
